@@ -1,0 +1,57 @@
+namespace Quarovan.WTIStability.Levenberg
+{
+    /// <summary>
+    /// Settings of the Levenberg-Marquardt search.
+    /// </summary>
+    public class LevenbergMarquardtOptions
+    {
+        private int iterationLimit = 50;
+        private double derivativeStep = 0.05;
+        private double convergenceTolerance = 0.0001;
+
+        /// <summary>
+        /// Gets or sets the maximum number of iterations (derivative evaluations) of a search.
+        /// </summary>
+        public int IterationLimit
+        {
+            get
+            {
+                return iterationLimit;
+            }
+            set
+            {
+                iterationLimit = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the step used for the numerical (central difference) derivatives.
+        /// </summary>
+        public double DerivativeStep
+        {
+            get
+            {
+                return derivativeStep;
+            }
+            set
+            {
+                derivativeStep = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets or sets the change of the value below which the search is converged.
+        /// </summary>
+        public double ConvergenceTolerance
+        {
+            get
+            {
+                return convergenceTolerance;
+            }
+            set
+            {
+                convergenceTolerance = value;
+            }
+        }
+    }
+}
