@@ -40,7 +40,7 @@ namespace Quarovan.WTIStability.Calculation
                     {
                         SlidingCircle circle = new SlidingCircle();
                         circle.Center = new GeometryPoint(bottomGridLeft.X + (i * deltaX), bottomGridRight.Z + (j * deltaZ));
-                        circle.Radius = circle.Center.Z - (topTangent - k * deltaTangent);
+                        circle.Radius = circle.Center.Z - (slipCircleTangentLine.IsAutomaticAtBoundaries() ? slipCircleTangentLine.BoundaryHeights[k].Height : topTangent - k * deltaTangent);
                         double factorOfSafety = GetSafetyFactor(circle);
                         if (minimumSlidingCurve == null || (factorOfSafety < minimumSlidingCurve.SafetyFactor))
                         {

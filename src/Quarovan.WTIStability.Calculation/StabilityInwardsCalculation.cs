@@ -55,6 +55,7 @@ namespace Quarovan.WTIStability.Calculation
         private StabilityAssessmentCalculationResult Execute(StabilityModel stabilityModel, StabilityMethod stabilityMethod)
         {
             LogMessages.Clear();
+            GridOrientation gridOrientation = stabilityModel.GridOrientation;
 
             SlidingCurve calculatedSlidingCurve;
             switch (stabilityMethod)
@@ -91,7 +92,7 @@ namespace Quarovan.WTIStability.Calculation
                    };
 
             if (stabilityModel.UniformLoads.Count == 1 &&
-                stabilityModel.GridOrientation == GridOrientation.Outwards &&
+                gridOrientation == GridOrientation.Outwards &&
                 stabilityModel.SurfaceLine2.IsDefined(CharacteristicPointType.TrafficLoadInside) &&
                 stabilityModel.SurfaceLine2.IsDefined(CharacteristicPointType.TrafficLoadOutside))
             {

@@ -1,3 +1,4 @@
+using Quarovan.WTIStability.Calculation;
 using Quarovan.WTIStability.Data.Geo;
 
 namespace Quarovan.WTIStability.Tests
@@ -33,6 +34,69 @@ namespace Quarovan.WTIStability.Tests
             profile.Surfaces.Add(Layer(clay, false, 0, 0, 10, 0, 10, -3, 0, -3));
             profile.Surfaces.Add(Layer(sand, true, 0, -3, 10, -3, 10, -20, 0, -20));
             return profile;
+        }
+
+        /// <summary>
+        /// A clay dike on a clay blanket over a sand aquifer, with a phreatic line, a waternet line at the top of the
+        /// aquifer with its head line, EntryPointL and the traffic load points, and grids for Bishop and Uplift-Van.
+        /// </summary>
+        public static StabilityModel Dike()
+        {
+            var model = new StabilityModel();
+            var dike = new Soil { Name = "Dike", AbovePhreaticLevel = 17, BelowPhreaticLevel = 18, Cohesion = 5, FrictionAngle = 25 };
+            var clay = new Soil { Name = "Clay", AbovePhreaticLevel = 15, BelowPhreaticLevel = 15, Cohesion = 3, FrictionAngle = 22 };
+            var sand = new Soil { Name = "Sand", AbovePhreaticLevel = 18, BelowPhreaticLevel = 20, FrictionAngle = 30 };
+            model.SoilProfile.Surfaces.Add(Layer(dike, false, 10, 0, 20, 5, 24, 5, 34, 0));
+            model.SoilProfile.Surfaces.Add(Layer(clay, false, 0, 0, 10, 0, 34, 0, 60, 0, 60, -3, 0, -3));
+            model.SoilProfile.Surfaces.Add(Layer(sand, true, 0, -3, 60, -3, 60, -20, 0, -20));
+            model.SurfaceLine2.Geometry = Line<GeometryPointString>(0, 0, 10, 0, 20, 5, 24, 5, 34, 0, 60, 0);
+            model.SurfaceLine2.CharacteristicPoints.Add(CharacteristicPointType.EntryPointL, new GeometryPoint(20, 5));
+            model.SurfaceLine2.CharacteristicPoints.Add(CharacteristicPointType.TrafficLoadOutside, new GeometryPoint(21, 5));
+            model.SurfaceLine2.CharacteristicPoints.Add(CharacteristicPointType.TrafficLoadInside, new GeometryPoint(23.5, 5));
+
+            Waternet waternet = model.GeotechnicsData.CurrentWaternet;
+            waternet.PhreaticLine = Line<PhreaticLine>(0, 4, 17, 4, 24, 2.5, 34, -0.5, 60, -0.5);
+            var waternetLine = Line<WaternetLine>(0, -3, 60, -3);
+            waternetLine.HeadLine = Line<HeadLine>(0, 3, 60, 0);
+            waternet.HeadLineList.Add(waternetLine.HeadLine);
+            waternet.WaternetLineList.Add(waternetLine);
+
+            model.SlipCircle.SlipCircleGrid = Grid(28, 36, 5, 11, 8, 6);
+            model.SlipCircle.SlipCircleTangentLine = new SlipCircleTangentLine { TangentLineZTop = 1, TangentLineZBottom = -3, TangentLineNumber = 5 };
+            model.SlipPlaneUpliftVan.SlipPlaneLeftGrid = Grid(26, 30, 3, 6, 4, 3);
+            model.SlipPlaneUpliftVan.SlipPlaneRightGrid = Grid(34, 40, 1, 4, 3, 3);
+            model.SlipPlaneUpliftVan.SlipPlaneTangentLine = new SlipCircleTangentLine { TangentLineZTop = -2, TangentLineZBottom = -3, TangentLineNumber = 3 };
+            return model;
+        }
+
+        public static SlipCircleGrid Grid(double xLeft, double xRight, double zBottom, double zTop, int xIntervals, int zIntervals)
+        {
+            return new SlipCircleGrid { GridXLeft = xLeft, GridXRight = xRight, GridZBottom = zBottom, GridZTop = zTop, XIntervalNumber = xIntervals, ZIntervalNumber = zIntervals };
+        }
+
+        /// <summary>
+        /// The blanket profile with a horizontal surface at 0 and the phreatic line at -1, EntryPointL at the left end.
+        /// </summary>
+        public static StabilityModel Blanket(Soil clay)
+        {
+            var model = new StabilityModel { SoilProfile = BlanketProfile(clay, new Soil { AbovePhreaticLevel = 18, BelowPhreaticLevel = 20, FrictionAngle = 30 }) };
+            model.SurfaceLine2.Geometry = Line<GeometryPointString>(0, 0, 10, 0);
+            model.SurfaceLine2.CharacteristicPoints.Add(CharacteristicPointType.EntryPointL, new GeometryPoint(0, 0));
+            model.GeotechnicsData.CurrentWaternet.PhreaticLine = Line<PhreaticLine>(0, -1, 10, -1);
+            return model;
+        }
+
+        /// <summary>
+        /// Runs the pre-processing of a model and fills a slice from x = 4 to 6 with its bottom at -2.
+        /// </summary>
+        public static Slice FillSlice(StabilityModel model)
+        {
+            var preProces = new PreProcesStabilityCalculation();
+            preProces.InitializePreProcessStabilityCalculation(model);
+            preProces.StartPreProcessing(null);
+            var slice = new Slice { TopLeftX = 4, TopRightX = 6, BottomLeftX = 4, BottomRightX = 6, BottomLeftZ = -2, BottomRightZ = -2 };
+            new SlicesFiller { PreProces = preProces }.FillSlicesByInterpolation(slice);
+            return slice;
         }
     }
 }
