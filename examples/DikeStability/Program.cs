@@ -98,6 +98,8 @@ namespace DikeStability
             model.SlipPlaneUpliftVan.SlipPlaneLeftGrid = Grid(30, 36, 4, 10, 6, 6);
             model.SlipPlaneUpliftVan.SlipPlaneRightGrid = Grid(44, 52, 1, 5, 4, 4);
             model.SlipPlaneUpliftVan.SlipPlaneTangentLine = new SlipCircleTangentLine { TangentLineZTop = -2, TangentLineZBottom = -4, TangentLineNumber = 5 };
+            model.SlipPlanes.Add(Line<SlipPlane>(26, 6, 30, 4.5, 34, 3, 38, 1.5, 42, 0, 46, -0.5, 50, -0.5, 54, 0));
+            model.SlipPlanes.Add(Line<SlipPlane>(26, 6, 30, 1, 34, -2, 38, -3.8, 42, -3.9, 46, -3.9, 50, -2, 54, 0));
             return model;
         }
 

@@ -31,7 +31,7 @@ namespace Quarovan.WTIStability.Calculation
         private double maximumSliceWidth = 1.0;
         private bool moveGrid = true;
         private int numberOfGridMoves = 50;
-        private double maxAllowedAngleBetweenSlices = 10.0;
+        private double maxAllowedAngleBetweenSlices = 15.0;
         private double requiredForcePointsInSlices = 0.8;
         private LevenbergMarquardtOptions levenbergMarquardtOptions = new LevenbergMarquardtOptions();
         private GeneticAlgorithmOptions geneticAlgorithmOptions = new GeneticAlgorithmOptions();

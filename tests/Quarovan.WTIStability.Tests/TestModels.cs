@@ -38,7 +38,8 @@ namespace Quarovan.WTIStability.Tests
 
         /// <summary>
         /// A clay dike on a clay blanket over a sand aquifer, with a phreatic line, a waternet line at the top of the
-        /// aquifer with its head line, EntryPointL and the traffic load points, and grids for Bishop and Uplift-Van.
+        /// aquifer with its head line, EntryPointL and the traffic load points, grids for Bishop and Uplift-Van and
+        /// the upper and lower boundary planes for Spencer.
         /// </summary>
         public static StabilityModel Dike()
         {
@@ -66,6 +67,8 @@ namespace Quarovan.WTIStability.Tests
             model.SlipPlaneUpliftVan.SlipPlaneLeftGrid = Grid(26, 30, 3, 6, 4, 3);
             model.SlipPlaneUpliftVan.SlipPlaneRightGrid = Grid(34, 40, 1, 4, 3, 3);
             model.SlipPlaneUpliftVan.SlipPlaneTangentLine = new SlipCircleTangentLine { TangentLineZTop = -2, TangentLineZBottom = -3, TangentLineNumber = 3 };
+            model.SlipPlanes.Add(Line<SlipPlane>(22, 5, 24.25, 3.2, 26.5, 1.85, 28.75, 0.85, 31, 0.16, 33.25, -0.26, 35.5, -0.42, 37.75, -0.34, 40, 0));
+            model.SlipPlanes.Add(Line<SlipPlane>(22, 5, 24.25, 2.19, 26.5, 0.45, 28.75, -0.67, 31, -1.32, 33.25, -1.58, 35.5, -1.45, 37.75, -0.94, 40, 0));
             return model;
         }
 
@@ -97,6 +100,20 @@ namespace Quarovan.WTIStability.Tests
             var slice = new Slice { TopLeftX = 4, TopRightX = 6, BottomLeftX = 4, BottomRightX = 6, BottomLeftZ = -2, BottomRightZ = -2 };
             new SlicesFiller { PreProces = preProces }.FillSlicesByInterpolation(slice);
             return slice;
+        }
+
+        /// <summary>
+        /// A dry homogeneous slope from a crest at 10 (x &lt; 10) down to the toe at 0 (x &gt; 30), calculating only
+        /// the given MinimumSafetyCurve.
+        /// </summary>
+        public static StabilityModel DrySlope()
+        {
+            var soil = new Soil { AbovePhreaticLevel = 18, BelowPhreaticLevel = 18, Cohesion = 10, FrictionAngle = 30 };
+            var model = new StabilityModel { OnlyMinimumSafetyCurve = true };
+            model.SoilProfile.Surfaces.Add(Layer(soil, false, -20, 10, 10, 10, 30, 0, 60, 0, 60, -10, -20, -10));
+            model.SurfaceLine2.Geometry = Line<GeometryPointString>(-20, 10, 10, 10, 30, 0, 60, 0);
+            model.GeotechnicsData.CurrentWaternet.PhreaticLine = Line<PhreaticLine>(-20, -9, 60, -9);
+            return model;
         }
     }
 }

@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using Quarovan.WTIStability.Calculation;
+using Quarovan.WTIStability.Data.Geo;
+using Quarovan.WTIStability.Data.Standard;
+using Quarovan.WTIStability.Levenberg;
+using Xunit;
+
+namespace Quarovan.WTIStability.Tests.Calculation
+{
+    public class SpencerCalculationTests
+    {
+        [Theory]
+        [InlineData(SearchAlgorithm.GeneticAlgorithm)]
+        [InlineData(SearchAlgorithm.LevenbergMarquardt)]
+        [InlineData(SearchAlgorithm.LmAfterGa)]
+        public void RunCalculation_SpencerSearch_FindsAPlaneBetweenTheBoundaryPlanesFromSurfaceToSurface(SearchAlgorithm algorithm)
+        {
+            StabilityModel model = DikeSearch(algorithm);
+
+            CalculationResult result = new StabilityCalculation().RunCalculation(model);
+
+            Assert.Equal(CalculationResult.Succeeded, result);
+            List<Point2D> points = ((SlidingPlane) model.MinimumSafetyCurve).SpencerSlipPlane;
+            for (int i = 1; i < points.Count - 1; i++)
+            {
+                Assert.InRange(points[i].Z, model.SlipPlanes[1].CalcPoints[i].Z, model.SlipPlanes[0].CalcPoints[i].Z);
+            }
+            Assert.Equal(model.SurfaceLine2.Geometry.GetZatX(points[points.Count - 1].X), points[points.Count - 1].Z, 6);
+        }
+
+        [Fact]
+        public void RunCalculation_LmAfterGa_EndsNoHigherThanTheGeneticAlgorithmAlone()
+        {
+            StabilityModel geneticAlgorithm = DikeSearch(SearchAlgorithm.GeneticAlgorithm);
+            StabilityModel lmAfterGa = DikeSearch(SearchAlgorithm.LmAfterGa);
+
+            new StabilityCalculation().RunCalculation(geneticAlgorithm);
+            new StabilityCalculation().RunCalculation(lmAfterGa);
+
+            Assert.True(lmAfterGa.MinimumSafetyCurve.SafetyFactor <= geneticAlgorithm.MinimumSafetyCurve.SafetyFactor);
+        }
+
+        [Fact]
+        public void InwardsExecute_Spencer_CalculatesAPlaneOrReportsSpencerError()
+        {
+            StabilityModel model = TestModels.Dike();
+            model.ModelOption = ModelOptions.Spencer;
+            StabilityModel withoutPlanes = TestModels.Dike();
+            withoutPlanes.ModelOption = ModelOptions.Spencer;
+            withoutPlanes.SlipPlanes.Clear();
+
+            StabilityAssessmentCalculationResult result = new StabilityInwardsCalculation().Execute(model);
+            StabilityAssessmentCalculationResult failed = new StabilityInwardsCalculation().Execute(withoutPlanes);
+
+            Assert.True(result.Calculated);
+            Assert.IsType<SlidingPlane>(result.Curve);
+            Assert.False(failed.Calculated);
+            Assert.Contains(failed.Messages, m => m.Message == LocalizationManager.GetTranslatedText(null, "SpencerCalculationError"));
+        }
+
+        [Fact]
+        public void RunCalculation_SinglePlaneFollowingACircle_IsCalculatedAsItIsWithinFivePercentOfBishop()
+        {
+            StabilityModel bishop = TestModels.DrySlope();
+            bishop.MinimumSafetyCurve = new SlidingCircle { Center = new GeometryPoint(22, 18), Radius = 21 };
+            StabilityModel spencer = SinglePlane(Arc(22, 18, 21, 20));
+
+            new StabilityCalculation().RunCalculation(bishop);
+            CalculationResult result = new StabilityCalculation().RunCalculation(spencer);
+
+            Assert.Equal(CalculationResult.Succeeded, result);
+            Assert.Equal(spencer.SlipPlanes[0].CalcPoints, ((SlidingPlane) spencer.MinimumSafetyCurve).SpencerSlipPlane);
+            double expected = bishop.MinimumSafetyCurve.SafetyFactor;
+            Assert.InRange(spencer.MinimumSafetyCurve.SafetyFactor, 0.95 * expected, 1.05 * expected);
+        }
+
+        [Fact]
+        public void RunCalculation_PlaneWithKinkBeyondAllowedAngle_IsRefused()
+        {
+            StabilityModel model = SinglePlane(new List<Point2D> { new Point2D(2.58, 10), new Point2D(15, -3), new Point2D(32.8, 0) });
+            var calculation = new StabilityCalculation();
+
+            CalculationResult result = calculation.RunCalculation(model);
+
+            Assert.Equal(CalculationResult.UnexpectedError, result);
+            Assert.Contains(calculation.LogMessages, m => m.Message.StartsWith("The smallest maximum angle between slices found is 5"));
+            Assert.Contains(calculation.LogMessages, m => m.Message == LocalizationManager.GetTranslatedText(null, "NoValidSlipCircles"));
+        }
+
+        private static StabilityModel DikeSearch(SearchAlgorithm algorithm)
+        {
+            StabilityModel model = TestModels.Dike();
+            model.ModelOption = ModelOptions.Spencer;
+            model.SearchAlgorithm = algorithm;
+            model.GeneticAlgorithmOptions = new GeneticAlgorithmOptions { PopulationCount = 20, GenerationCount = 10 };
+            return model;
+        }
+
+        private static StabilityModel SinglePlane(List<Point2D> points)
+        {
+            StabilityModel model = TestModels.DrySlope();
+            model.OnlyMinimumSafetyCurve = false;
+            model.ModelOption = ModelOptions.Spencer;
+            model.SearchAlgorithm = SearchAlgorithm.GeneticAlgorithm;
+            var plane = new SlipPlane();
+            plane.CalcPoints.AddRange(points);
+            model.SlipPlanes.Add(plane);
+            return model;
+        }
+
+        private static List<Point2D> Arc(double xCentre, double zCentre, double radius, int count)
+        {
+            double xLeft = xCentre - Math.Sqrt(radius * radius - (zCentre - 10) * (zCentre - 10));
+            double xRight = xCentre + Math.Sqrt(radius * radius - zCentre * zCentre);
+            var points = new List<Point2D>();
+            for (int i = 0; i < count; i++)
+            {
+                double x = xLeft + i * (xRight - xLeft) / (count - 1);
+                points.Add(new Point2D(x, zCentre - Math.Sqrt(Math.Max(0, radius * radius - (x - xCentre) * (x - xCentre)))));
+            }
+            return points;
+        }
+    }
+}
