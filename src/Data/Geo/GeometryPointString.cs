@@ -151,16 +151,7 @@ namespace Quarovan.WTIStability.Data.Geo
         /// </summary>
         public double GetMinX()
         {
-            if (isFrozen)
-            {
-                return minX;
-            }
-            double result = double.MaxValue;
-            foreach (Point2D point in calcPoints)
-            {
-                result = Math.Min(result, point.X);
-            }
-            return result;
+            return isFrozen ? minX : -Largest(point => -point.X);
         }
 
         /// <summary>
@@ -168,16 +159,7 @@ namespace Quarovan.WTIStability.Data.Geo
         /// </summary>
         public double GetMaxX()
         {
-            if (isFrozen)
-            {
-                return maxX;
-            }
-            double result = double.MinValue;
-            foreach (Point2D point in calcPoints)
-            {
-                result = Math.Max(result, point.X);
-            }
-            return result;
+            return isFrozen ? maxX : Largest(point => point.X);
         }
 
         /// <summary>
@@ -185,16 +167,7 @@ namespace Quarovan.WTIStability.Data.Geo
         /// </summary>
         public double GetMaxZ()
         {
-            if (isFrozen)
-            {
-                return maxZ;
-            }
-            double result = double.MinValue;
-            foreach (Point2D point in calcPoints)
-            {
-                result = Math.Max(result, point.Z);
-            }
-            return result;
+            return isFrozen ? maxZ : Largest(point => point.Z);
         }
 
         /// <summary>
@@ -207,6 +180,16 @@ namespace Quarovan.WTIStability.Data.Geo
             maxX = GetMaxX();
             maxZ = GetMaxZ();
             isFrozen = true;
+        }
+
+        private double Largest(Func<Point2D, double> value)
+        {
+            double result = double.MinValue;
+            foreach (Point2D point in calcPoints)
+            {
+                result = Math.Max(result, value(point));
+            }
+            return result;
         }
 
         private static int SegmentCount(List<Point2D> points, bool closed)

@@ -24,16 +24,60 @@ namespace Quarovan.WTIStability.Tests.Calculation
         }
 
         [Fact]
-        public void FillSlice_SuCalculatedWithPop_GivesSuFromSmAndPop()
+        public void FillSlice_UnderFreeWater_GivesWaterForceOnTopAndSoilOnlyWeight()
         {
-            Soil clay = Clay(ShearStrengthModel.SuCalculated);
-            clay.UsePop = true;
-            clay.PoP = 20;
+            StabilityModel model = TestModels.Blanket(Clay(ShearStrengthModel.PhiC));
+            model.GeotechnicsData.CurrentWaternet.PhreaticLine = TestModels.Line<PhreaticLine>(0, 1, 10, 1);
+
+            Slice slice = TestModels.FillSlice(model);
+
+            Assert.Equal(-9.81 * 2, slice.VPoreOnSurface, 6);
+            Assert.Equal(0.0, slice.HPoreOnSurface, 6);
+            Assert.Equal(2 * 16 * 2, slice.Weight, 6);
+            Assert.Equal(9.81 + 2 * 16 - 3 * 9.81, slice.EffectiveStress, 6);
+        }
+
+        [Fact]
+        public void FillSlice_Cpot_InterpolatesMeasuredSuOverTheLayer()
+        {
+            Soil clay = Clay(ShearStrengthModel.Cpot);
+            clay.CuTop = 10;
+            clay.CuBottom = 40;
 
             Slice slice = TestModels.FillSlice(TestModels.Blanket(clay));
 
-            Assert.Equal(0.0, slice.Phi);
-            Assert.Equal(0.25 * effectiveStress * Math.Pow((effectiveStress + 20) / effectiveStress, 0.8), slice.Cohesion, 6);
+            Assert.Equal(new[] { 30.0, 0.0 }, new[] { Math.Round(slice.Cohesion, 6), slice.Phi });
+        }
+
+        [Fact]
+        public void FillSlice_SuCalculatedWithPopOrOcr_GivesSuFromSmAndOverconsolidation()
+        {
+            Soil clayWithPop = Clay(ShearStrengthModel.SuCalculated);
+            clayWithPop.UsePop = true;
+            clayWithPop.PoP = 20;
+            Soil clayWithOcr = Clay(ShearStrengthModel.SuCalculated);
+            clayWithOcr.Ocr = 1.5;
+
+            Slice withPop = TestModels.FillSlice(TestModels.Blanket(clayWithPop));
+            Slice withOcr = TestModels.FillSlice(TestModels.Blanket(clayWithOcr));
+
+            Assert.Equal(0.0, withPop.Phi);
+            Assert.Equal(0.25 * effectiveStress * Math.Pow((effectiveStress + 20) / effectiveStress, 0.8), withPop.Cohesion, 6);
+            Assert.Equal(0.25 * effectiveStress * Math.Pow(1.5, 0.8), withOcr.Cohesion, 6);
+        }
+
+        [Fact]
+        public void FillSlice_SuCalculatedWithDailyWaternet_TakesSuFromTheDailyEffectiveStress()
+        {
+            StabilityModel model = TestModels.Blanket(Clay(ShearStrengthModel.SuCalculated));
+            model.LocationDaily = new WaternetCreator.Location();
+            model.GeotechnicsData.CurrentWaternetDaily = new Waternet { Name = "WaternetDaily", PhreaticLine = TestModels.Line<PhreaticLine>(0, -1.5, 10, -1.5) };
+            const double dailyEffectiveStress = 1.5 * 14 + 0.5 * 16 - 0.5 * 9.81;
+
+            Slice slice = TestModels.FillSlice(model);
+
+            Assert.Equal(effectiveStress, slice.EffectiveStress, 6);
+            Assert.Equal(0.25 * dailyEffectiveStress, slice.Cohesion, 6);
         }
 
         [Fact]

@@ -73,6 +73,27 @@ namespace Quarovan.WTIStability.Tests.Calculation
         }
 
         [Fact]
+        public void RunCalculation_AutomaticForbiddenZones_LimitEntryToEntryPointLOrWarnWithoutIt()
+        {
+            StabilityModel dike = TestModels.Dike();
+            dike.SurfaceLine2.CharacteristicPoints[CharacteristicPointType.EntryPointL] = new GeometryPoint(23, 5);
+            dike.SlipPlaneConstraints.CreateZones = true;
+            dike.SlipPlaneConstraints.AutomaticForbiddenZones = true;
+            StabilityModel slope = TestModels.DrySlope();
+            slope.MinimumSafetyCurve = new SlidingCircle { Center = new GeometryPoint(22, 18), Radius = 21 };
+            slope.SlipPlaneConstraints.CreateZones = true;
+            slope.SlipPlaneConstraints.AutomaticForbiddenZones = true;
+            var slopeCalculation = new StabilityCalculation();
+
+            new StabilityCalculation().RunCalculation(dike);
+            slopeCalculation.RunCalculation(slope);
+
+            Assert.Equal(23, dike.SlipPlaneConstraints.XEntryMin);
+            Assert.True(dike.MinimumSafetyCurve.LeftPoint.X >= 23);
+            Assert.Contains(slopeCalculation.LogMessages, m => m.MessageType == LogMessageType.Warning && m.Message == Text("NoEntryPointL"));
+        }
+
+        [Fact]
         public void RunCalculation_NoCircleMeetsTheSurface_ReportsNoValidSlipCircles()
         {
             StabilityModel model = UpliftVanInTheAir();
