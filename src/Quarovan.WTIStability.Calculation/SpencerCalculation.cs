@@ -162,7 +162,7 @@ namespace Quarovan.WTIStability.Calculation
                     {
                         arm = (slice.XCenter - xOrigin) * Math.Sin(theta) - (0.5 * (slice.BottomLeftZ + slice.BottomRightZ) - zOrigin) * Math.Cos(theta);
                     }
-                    double m = M(i, theta, factor);
+                    double m = MAlpha(i, theta, factor);
                     resisting += resistingForces[i] * arm / m;
                     driving += direction * drivingForces[i] * arm / m;
                 }
@@ -181,9 +181,9 @@ namespace Quarovan.WTIStability.Calculation
         }
 
         /// <summary>
-        /// The net interslice force on slice i, at inclination theta, is (resisting / F - direction x driving) / M.
+        /// The net interslice force on slice i, at inclination theta, is (resisting / F - direction x driving) / MAlpha.
         /// </summary>
-        private double M(int i, double theta, double factor)
+        private double MAlpha(int i, double theta, double factor)
         {
             return direction * Math.Cos(theta - angles[i]) + tanPhis[i] * Math.Sin(theta - angles[i]) / factor;
         }
@@ -199,7 +199,7 @@ namespace Quarovan.WTIStability.Calculation
             for (int i = 0; i < angles.Length; i++)
             {
                 Slice slice = slidingCurve.Slices[i];
-                double net = (resistingForces[i] / factor - direction * drivingForces[i]) / M(i, theta, factor);
+                double net = (resistingForces[i] / factor - direction * drivingForces[i]) / MAlpha(i, theta, factor);
                 slice.NormalStress = (normalForces[i] - net * Math.Sin(theta - angles[i])) / slice.ArcLength;
                 slice.ShearStress = slice.Cohesion + slice.NormalStress * tanPhis[i];
 
