@@ -213,6 +213,17 @@ namespace Quarovan.WTIStability.Data.Geo
             values.Add(value);
         }
 
+        /// <summary>
+        /// Adds a point unless the list holds one at the same place.
+        /// </summary>
+        internal static void AddDistinct(List<Point2D> points, Point2D point)
+        {
+            if (!points.Exists(p => HelpFunctions.Distance2D(p.X, p.Z, point.X, point.Z) < tolerance))
+            {
+                points.Add(point);
+            }
+        }
+
         private static List<Point2D> Intersections(List<Point2D> first, bool firstClosed, List<Point2D> second, bool secondClosed)
         {
             var result = new List<Point2D>();
@@ -228,11 +239,7 @@ namespace Quarovan.WTIStability.Data.Geo
                     double xs, zs;
                     if (HelpFunctions.IntersectLines(a.X, a.Z, b.X, b.Z, c.X, c.Z, d.X, d.Z, out xs, out zs))
                     {
-                        var point = new Point2D(xs, zs);
-                        if (!result.Exists(p => HelpFunctions.Distance2D(p.X, p.Z, xs, zs) < tolerance))
-                        {
-                            result.Add(point);
-                        }
+                        AddDistinct(result, new Point2D(xs, zs));
                     }
                 }
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Quarovan.WTIStability.Calculation;
 
 namespace Quarovan.WTIStability.Data.Geo
 {
@@ -24,10 +23,7 @@ namespace Quarovan.WTIStability.Data.Geo
             {
                 foreach (Point2D point in Routines2D.IntersectCircleline(xCentre, zCentre, radius, points[i - 1].X, points[i].X, points[i - 1].Z, points[i].Z))
                 {
-                    if (!result.Exists(p => HelpFunctions.Distance2D(p.X, p.Z, point.X, point.Z) < 1e-6))
-                    {
-                        result.Add(point);
-                    }
+                    GeometryPointString.AddDistinct(result, point);
                 }
             }
             return result;
