@@ -12,6 +12,7 @@ namespace Quarovan.WTIStability.Levenberg
         private const double minimumLambda = 1e-12;
         private const double lambdaLimit = 1e10;
         private const double lambdaFactor = 10.0;
+        private const double smallestStepFraction = 0.01;
 
         private LevenbergMarquardtOptions levenbergMarquardtOptions = new LevenbergMarquardtOptions();
         private int parameterCount;
@@ -108,6 +109,8 @@ namespace Quarovan.WTIStability.Levenberg
             double[] gradient = new double[count];
             double[,] hessian = new double[count, count];
             double lambda = initialLambda;
+            double derivativeStep = levenbergMarquardtOptions.DerivativeStep;
+            double tolerance = levenbergMarquardtOptions.ConvergenceTolerance;
 
             bestPoint = (double[]) parameters.Clone();
             bestValue = double.MaxValue;
@@ -115,15 +118,11 @@ namespace Quarovan.WTIStability.Levenberg
 
             for (int iteration = 0; iteration < levenbergMarquardtOptions.IterationLimit; iteration++)
             {
-                ComputeDerivatives(point, value, count, gradient, hessian);
-                if (IsZero(gradient))
-                {
-                    break;
-                }
+                ComputeDerivatives(point, value, count, gradient, hessian, derivativeStep);
 
                 bool accepted = false;
                 double newValue = value;
-                while (!accepted && lambda <= lambdaLimit)
+                while (!accepted && lambda <= lambdaLimit && !IsZero(gradient))
                 {
                     double[] step = SolveDamped(hessian, gradient, lambda, count);
                     if (step == null)
@@ -138,7 +137,7 @@ namespace Quarovan.WTIStability.Levenberg
                         trial[i] += step[i];
                     }
                     newValue = Evaluate(trial);
-                    if (newValue < value)
+                    if (newValue < value - tolerance)
                     {
                         accepted = true;
                         lambda = Math.Max(lambda / lambdaFactor, minimumLambda);
@@ -149,29 +148,40 @@ namespace Quarovan.WTIStability.Levenberg
                     }
                 }
 
+                // When no damped step lowers the value by more than the tolerance, go on from the lowest point that
+                // the derivatives evaluated or, when none is lower either, refine the derivative step down to its
+                // smallest: only then is the point a minimum.
                 if (!accepted)
                 {
-                    break;
+                    lambda = initialLambda;
+                    if (bestValue < value - tolerance)
+                    {
+                        Array.Copy(bestPoint, trial, parameterCount);
+                        newValue = bestValue;
+                    }
+                    else if (derivativeStep > levenbergMarquardtOptions.DerivativeStep * smallestStepFraction)
+                    {
+                        derivativeStep /= 2;
+                        continue;
+                    }
+                    else
+                    {
+                        break;
+                    }
                 }
 
-                double change = value - newValue;
                 Array.Copy(trial, point, parameterCount);
                 value = newValue;
-                if (change < levenbergMarquardtOptions.ConvergenceTolerance)
-                {
-                    break;
-                }
             }
 
             Array.Copy(bestPoint, parameters, parameterCount);
         }
 
         /// <summary>
-        /// Computes the gradient and the Hessian at the point by central differences.
+        /// Computes the gradient and the Hessian at the point by central differences with step h.
         /// </summary>
-        private void ComputeDerivatives(double[] point, double value, int count, double[] gradient, double[,] hessian)
+        private void ComputeDerivatives(double[] point, double value, int count, double[] gradient, double[,] hessian, double h)
         {
-            double h = levenbergMarquardtOptions.DerivativeStep;
             double[] plus = new double[count];
             double[] minus = new double[count];
             double[] shifted = new double[parameterCount];

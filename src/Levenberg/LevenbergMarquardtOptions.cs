@@ -25,7 +25,8 @@ namespace Quarovan.WTIStability.Levenberg
         }
 
         /// <summary>
-        /// Gets or sets the step used for the numerical (central difference) derivatives.
+        /// Gets or sets the first step used for the numerical (central difference) derivatives; the search halves it,
+        /// down to a hundredth, when no step from a point lowers the value.
         /// </summary>
         public double DerivativeStep
         {
@@ -40,7 +41,8 @@ namespace Quarovan.WTIStability.Levenberg
         }
 
         /// <summary>
-        /// Gets or sets the change of the value below which the search is converged.
+        /// Gets or sets the change of the value below which a step does not count as lowering it, so that the search
+        /// is converged.
         /// </summary>
         public double ConvergenceTolerance
         {

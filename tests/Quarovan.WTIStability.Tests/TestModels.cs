@@ -72,6 +72,41 @@ namespace Quarovan.WTIStability.Tests
             return model;
         }
 
+        /// <summary>
+        /// The uplift polder: a dike on a blanket that the aquifer's head lifts polderwards, with grids for Bishop and
+        /// Uplift-Van and the upper and lower boundary planes for Spencer.
+        /// </summary>
+        public static StabilityModel UpliftPolder()
+        {
+            var model = new StabilityModel();
+            var dike = new Soil { Name = "Dike", AbovePhreaticLevel = 18, BelowPhreaticLevel = 19, Cohesion = 6, FrictionAngle = 26 };
+            var blanket = new Soil { Name = "Blanket", AbovePhreaticLevel = 17, BelowPhreaticLevel = 17, Cohesion = 5, FrictionAngle = 22 };
+            var sand = new Soil { Name = "Sand", AbovePhreaticLevel = 18, BelowPhreaticLevel = 20, FrictionAngle = 33 };
+            model.SoilProfile.Surfaces.Add(Layer(dike, false, 15, 0, 25, 5, 30, 5, 42, 0));
+            model.SoilProfile.Surfaces.Add(Layer(blanket, false, 0, 0, 15, 0, 42, 0, 90, 0, 90, -4, 0, -4));
+            model.SoilProfile.Surfaces.Add(Layer(sand, true, 0, -4, 90, -4, 90, -30, 0, -30));
+            model.SurfaceLine2.Geometry = Line<GeometryPointString>(0, 0, 15, 0, 25, 5, 30, 5, 42, 0, 90, 0);
+            model.SurfaceLine2.CharacteristicPoints.Add(CharacteristicPointType.EntryPointL, new GeometryPoint(25, 5));
+            model.SurfaceLine2.CharacteristicPoints.Add(CharacteristicPointType.TrafficLoadOutside, new GeometryPoint(26, 5));
+            model.SurfaceLine2.CharacteristicPoints.Add(CharacteristicPointType.TrafficLoadInside, new GeometryPoint(29, 5));
+
+            Waternet waternet = model.GeotechnicsData.CurrentWaternet;
+            waternet.PhreaticLine = Line<PhreaticLine>(0, 4, 22, 4, 30, 2.5, 42, -0.2, 90, -0.2);
+            var waternetLine = Line<WaternetLine>(0, -4, 90, -4);
+            waternetLine.HeadLine = Line<HeadLine>(0, 4, 90, 3);
+            waternet.HeadLineList.Add(waternetLine.HeadLine);
+            waternet.WaternetLineList.Add(waternetLine);
+
+            model.SlipCircle.SlipCircleGrid = Grid(34, 46, 6, 14, 6, 4);
+            model.SlipCircle.SlipCircleTangentLine = new SlipCircleTangentLine { TangentLineZTop = 0, TangentLineZBottom = -4, TangentLineNumber = 5 };
+            model.SlipPlaneUpliftVan.SlipPlaneLeftGrid = Grid(30, 38, 4, 10, 4, 3);
+            model.SlipPlaneUpliftVan.SlipPlaneRightGrid = Grid(46, 56, 0, 5, 5, 5);
+            model.SlipPlaneUpliftVan.SlipPlaneTangentLine = new SlipCircleTangentLine { TangentLineZTop = -3, TangentLineZBottom = -4, TangentLineNumber = 3 };
+            model.SlipPlanes.Add(Line<SlipPlane>(28, 5, 32, 3.5, 36, 2, 40, 0.5, 44, -0.4, 48, -0.6, 52, -0.4, 56, 0));
+            model.SlipPlanes.Add(Line<SlipPlane>(28, 5, 32, 0.5, 36, -2.5, 40, -3.8, 44, -3.9, 48, -3.9, 52, -2, 56, 0));
+            return model;
+        }
+
         public static SlipCircleGrid Grid(double xLeft, double xRight, double zBottom, double zTop, int xIntervals, int zIntervals)
         {
             return new SlipCircleGrid { GridXLeft = xLeft, GridXRight = xRight, GridZBottom = zBottom, GridZTop = zTop, XIntervalNumber = xIntervals, ZIntervalNumber = zIntervals };

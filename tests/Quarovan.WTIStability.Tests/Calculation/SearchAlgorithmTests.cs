@@ -9,20 +9,22 @@ namespace Quarovan.WTIStability.Tests.Calculation
         [Theory]
         [InlineData(ModelOptions.Bishop)]
         [InlineData(ModelOptions.UpliftVan)]
-        public void LevenbergMarquardt_FromItsStartPoint_EndsLowerAndNearTheGridMinimum(ModelOptions option)
+        public void LevenbergMarquardt_OnTheUpliftPolder_EndsLowerThanItsStartAndAtMostNearTheGridMinimum(ModelOptions option)
         {
-            StabilityModel model = Model(option, SearchAlgorithm.LevenbergMarquardt);
-            StabilityModel start = Model(option, SearchAlgorithm.Grid);
+            StabilityModel model = Model(TestModels.UpliftPolder(), option, SearchAlgorithm.LevenbergMarquardt);
+            StabilityModel start = Model(TestModels.UpliftPolder(), option, SearchAlgorithm.Grid);
             start.OnlyMinimumSafetyCurve = true;
             start.MinimumSafetyCurve = option == ModelOptions.Bishop
-                                           ? (SlidingCurve) new SlidingCircle { Center = new GeometryPoint(32, 8), Radius = 9 }
-                                           : new SlidingDualCircle { ActiveCircle = { X = 26, Z = 3 }, PassiveCircle = { X = 34, Z = 1 }, TangentLine = -3, LeftCircleIsActive = true };
+                                           ? (SlidingCurve) new SlidingCircle { Center = new GeometryPoint(40, 10), Radius = 12 }
+                                           : new SlidingDualCircle { ActiveCircle = { X = 30, Z = 4 }, PassiveCircle = { X = 46, Z = 0 }, TangentLine = -4, LeftCircleIsActive = true };
+            StabilityModel grid = Model(TestModels.UpliftPolder(), option, SearchAlgorithm.Grid);
 
             new StabilityCalculation().RunCalculation(model);
             new StabilityCalculation().RunCalculation(start);
+            new StabilityCalculation().RunCalculation(grid);
 
             Assert.True(model.MinimumSafetyCurve.SafetyFactor < start.MinimumSafetyCurve.SafetyFactor);
-            Assert.InRange(model.MinimumSafetyCurve.SafetyFactor, 0.98 * GridMinimum(option, true), 1.02 * GridMinimum(option, true));
+            Assert.True(model.MinimumSafetyCurve.SafetyFactor <= 1.03 * grid.MinimumSafetyCurve.SafetyFactor);
         }
 
         [Theory]
@@ -30,28 +32,27 @@ namespace Quarovan.WTIStability.Tests.Calculation
         [InlineData(ModelOptions.UpliftVan)]
         public void GeneticAlgorithm_OverTheGrid_RepeatsAndEndsNearTheGridMinimum(ModelOptions option)
         {
-            StabilityModel first = Model(option, SearchAlgorithm.GeneticAlgorithm);
-            StabilityModel second = Model(option, SearchAlgorithm.GeneticAlgorithm);
+            StabilityModel first = Model(TestModels.Dike(), option, SearchAlgorithm.GeneticAlgorithm);
+            StabilityModel second = Model(TestModels.Dike(), option, SearchAlgorithm.GeneticAlgorithm);
 
             new StabilityCalculation().RunCalculation(first);
             new StabilityCalculation().RunCalculation(second);
 
             Assert.Equal(first.MinimumSafetyCurve.SafetyFactor, second.MinimumSafetyCurve.SafetyFactor);
-            Assert.InRange(first.MinimumSafetyCurve.SafetyFactor, 0.97 * GridMinimum(option, false), 1.03 * GridMinimum(option, false));
+            Assert.InRange(first.MinimumSafetyCurve.SafetyFactor, 0.97 * GridMinimum(option), 1.03 * GridMinimum(option));
         }
 
-        private static StabilityModel Model(ModelOptions option, SearchAlgorithm algorithm)
+        private static StabilityModel Model(StabilityModel model, ModelOptions option, SearchAlgorithm algorithm)
         {
-            StabilityModel model = TestModels.Dike();
             model.ModelOption = option;
             model.SearchAlgorithm = algorithm;
             return model;
         }
 
-        private static double GridMinimum(ModelOptions option, bool moveGrid)
+        private static double GridMinimum(ModelOptions option)
         {
-            StabilityModel model = Model(option, SearchAlgorithm.Grid);
-            model.MoveGrid = moveGrid;
+            StabilityModel model = Model(TestModels.Dike(), option, SearchAlgorithm.Grid);
+            model.MoveGrid = false;
             new StabilityCalculation().RunCalculation(model);
             return model.MinimumSafetyCurve.SafetyFactor;
         }

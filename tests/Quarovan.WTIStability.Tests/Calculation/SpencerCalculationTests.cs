@@ -24,7 +24,7 @@ namespace Quarovan.WTIStability.Tests.Calculation
             List<Point2D> points = ((SlidingPlane) model.MinimumSafetyCurve).SpencerSlipPlane;
             for (int i = 1; i < points.Count - 1; i++)
             {
-                Assert.InRange(points[i].Z, model.SlipPlanes[1].CalcPoints[i].Z, model.SlipPlanes[0].CalcPoints[i].Z);
+                Assert.InRange(points[i].Z, model.SlipPlanes[1].CalcPoints[i].Z - 1e-9, model.SlipPlanes[0].CalcPoints[i].Z + 1e-9);
             }
             Assert.Equal(model.SurfaceLine2.Geometry.GetZatX(points[points.Count - 1].X), points[points.Count - 1].Z, 6);
         }

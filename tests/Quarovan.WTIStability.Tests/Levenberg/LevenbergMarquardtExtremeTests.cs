@@ -8,9 +8,14 @@ namespace Quarovan.WTIStability.Tests.Levenberg
     {
         private static readonly double[] minimum = { 3.0, -1.0, 5.0 };
         private double power = 2.0;
+        private bool curvedValley;
 
         public double ComputeExtremeResult(double[] aGenome)
         {
+            if (curvedValley)
+            {
+                return 100 * Math.Pow(aGenome[1] - aGenome[0] * aGenome[0], 2) + Math.Pow(1 - aGenome[0], 2);
+            }
             double result = 0;
             for (int i = 0; i < minimum.Length; i++)
             {
@@ -41,6 +46,20 @@ namespace Quarovan.WTIStability.Tests.Levenberg
             optimiser.Calculation();
 
             Assert.True(optimiser.Parameters[0] - minimum[0] > 3.0);
+        }
+
+        [Fact]
+        public void Calculation_LongCurvedValley_FollowsItToTheMinimum()
+        {
+            curvedValley = true;
+            LevenbergMarquardtExtreme optimiser = CreateOptimiser(new LevenbergMarquardtOptions());
+            optimiser.Parameters[0] = -1.2;
+            optimiser.Parameters[1] = 1.0;
+
+            optimiser.Calculation();
+
+            Assert.InRange(optimiser.Parameters[0], 0.99, 1.01);
+            Assert.InRange(optimiser.Parameters[1], 0.99, 1.01);
         }
 
         private LevenbergMarquardtExtreme CreateOptimiser(LevenbergMarquardtOptions options)
