@@ -5,7 +5,7 @@ namespace Quarovan.WTIStability.Levenberg
     /// </summary>
     public class GeneticAlgorithmOptions
     {
-        private int populationCount = 40;
+        private int populationCount = 80;
         private int generationCount = 40;
         private int eliteCount = 2;
         private double mutationRate = 0.2;

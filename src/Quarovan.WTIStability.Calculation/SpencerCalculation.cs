@@ -12,6 +12,11 @@ namespace Quarovan.WTIStability.Calculation
     {
         private const int maximumIterations = 50;
         private const double tolerance = 0.0001;
+        private const double inclinationStep = 0.1;
+        private const int inclinationSteps = 14;
+        private const double firstFactorStep = 0.01;
+        private const double factorRatio = 2.0;
+        private const double maximumFactor = 1000.0;
 
         private double[] normalForces;
         private double[] resistingForces;
@@ -19,6 +24,9 @@ namespace Quarovan.WTIStability.Calculation
         private double[] horizontalForces;
         private double[] angles;
         private double[] tanPhis;
+        private double[] cosines;
+        private double[] sines;
+        private double[] arms;
         private double direction;
         private double waterMoment;
         private double xOrigin;
@@ -74,24 +82,30 @@ namespace Quarovan.WTIStability.Calculation
                 return slidingCurve.SafetyFactor;
             }
 
-            // Secant search of the inclination at which force and moment equilibrium give the same factor.
-            double theta0 = 0.0;
-            double theta1 = 0.1;
-            double difference0 = Factor(slidingCurve, theta0, false) - Factor(slidingCurve, theta0, true);
-            for (int iteration = 0; iteration < maximumIterations && !double.IsNaN(difference0); iteration++)
+            // Search outwards from inclination 0, on both sides, for neighbouring inclinations between which the
+            // difference of the force and the moment factor changes sign, and bisect between them; an inclination
+            // without either factor ends no bracket.
+            double difference0 = Difference(slidingCurve, 0.0);
+            if (Math.Abs(difference0) < tolerance)
             {
-                double momentFactor = Factor(slidingCurve, theta1, true);
-                double difference1 = Factor(slidingCurve, theta1, false) - momentFactor;
-                if (Math.Abs(difference1) < tolerance)
+                return slidingCurve.SafetyFactor;
+            }
+            double[] previousThetas = { 0.0, 0.0 };
+            double[] previousDifferences = { difference0, difference0 };
+            for (int step = 1; step <= inclinationSteps; step++)
+            {
+                for (int side = 0; side < 2; side++)
                 {
-                    slidingCurve.SafetyFactor = momentFactor;
-                    SetSliceResults(slidingCurve, momentFactor, theta1);
-                    return momentFactor;
+                    double theta = (side == 0 ? step : -step) * inclinationStep;
+                    double difference = Difference(slidingCurve, theta);
+                    if (Math.Abs(difference) < tolerance ||
+                        difference * previousDifferences[side] < 0 && Bisect(slidingCurve, previousThetas[side], previousDifferences[side], theta))
+                    {
+                        return slidingCurve.SafetyFactor;
+                    }
+                    previousThetas[side] = theta;
+                    previousDifferences[side] = difference;
                 }
-                double theta = theta1 - difference1 * (theta1 - theta0) / (difference1 - difference0);
-                theta0 = theta1;
-                difference0 = difference1;
-                theta1 = Math.Max(-1.4, Math.Min(1.4, theta));
             }
 
             string message = LocalizationManager.GetTranslatedText(this, "MaximumNumberOfIterationsIsReached");
@@ -143,49 +157,135 @@ namespace Quarovan.WTIStability.Calculation
         }
 
         /// <summary>
-        /// Iterates the factor of force equilibrium (the net interslice forces add up to zero) or of moment equilibrium
-        /// (their moments about the point of rotation and those of the free water balance) at inclination theta.
+        /// Finds the force and the moment factor at inclination theta; when they agree within the tolerance, sets the
+        /// safety factor and the slice results.
         /// </summary>
-        /// <returns>The factor, or NaN when the iteration fails.</returns>
-        private double Factor(SlidingCurve slidingCurve, double theta, bool isMoment)
+        /// <returns>The force factor less the moment factor; NaN when either has none.</returns>
+        private double Difference(SlidingCurve slidingCurve, double theta)
         {
-            double factor = StartValueSafetyFactor;
+            SetInclination(slidingCurve, theta);
+            double momentFactor = Factor(true);
+            double difference = Factor(false) - momentFactor;
+            if (Math.Abs(difference) < tolerance)
+            {
+                slidingCurve.SafetyFactor = momentFactor;
+                SetSliceResults(slidingCurve, momentFactor, theta);
+            }
+            return difference;
+        }
+
+        /// <summary>
+        /// Bisects the inclination between theta0, where the difference of the factors is difference0, and theta1 until
+        /// the factors agree.
+        /// </summary>
+        /// <returns>Whether the factors agree within the tolerance.</returns>
+        private bool Bisect(SlidingCurve slidingCurve, double theta0, double difference0, double theta1)
+        {
             for (int iteration = 0; iteration < maximumIterations; iteration++)
             {
-                double resisting = 0.0;
-                double driving = isMoment ? -waterMoment : 0.0;
-                for (int i = 0; i < angles.Length; i++)
+                double theta = 0.5 * (theta0 + theta1);
+                double difference = Difference(slidingCurve, theta);
+                if (double.IsNaN(difference))
                 {
-                    Slice slice = slidingCurve.Slices[i];
-                    double arm = 1.0;
-                    if (isMoment)
+                    return false;
+                }
+                if (Math.Abs(difference) < tolerance)
+                {
+                    return true;
+                }
+                if (difference * difference0 > 0)
+                {
+                    theta0 = theta;
+                    difference0 = difference;
+                }
+                else
+                {
+                    theta1 = theta;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Sets, for inclination theta, the cosine and sine of theta less each base angle and each slice's arm about
+        /// the point of rotation.
+        /// </summary>
+        private void SetInclination(SlidingCurve slidingCurve, double theta)
+        {
+            int count = angles.Length;
+            cosines = new double[count];
+            sines = new double[count];
+            arms = new double[count];
+            for (int i = 0; i < count; i++)
+            {
+                Slice slice = slidingCurve.Slices[i];
+                cosines[i] = Math.Cos(theta - angles[i]);
+                sines[i] = Math.Sin(theta - angles[i]);
+                arms[i] = (slice.XCenter - xOrigin) * Math.Sin(theta) - (0.5 * (slice.BottomLeftZ + slice.BottomRightZ) - zOrigin) * Math.Cos(theta);
+            }
+        }
+
+        /// <summary>
+        /// Finds the factor of force equilibrium (the net interslice forces add up to zero) or of moment equilibrium
+        /// (their moments about the point of rotation and those of the free water balance) at the inclination set:
+        /// the lowest root above the factors at which an MAlpha changes sign, bracketed on a rising sequence of
+        /// factors and bisected.
+        /// </summary>
+        /// <returns>The factor, or NaN when there is none.</returns>
+        private double Factor(bool isMoment)
+        {
+            double lowest = 0.0;
+            for (int i = 0; i < angles.Length; i++)
+            {
+                lowest = Math.Max(lowest, -tanPhis[i] * sines[i] / (direction * cosines[i]));
+            }
+
+            double low = lowest + firstFactorStep;
+            double lowResidual = Residual(isMoment, low);
+            for (double high = lowest + firstFactorStep * factorRatio; high < maximumFactor; high = lowest + (high - lowest) * factorRatio)
+            {
+                double highResidual = Residual(isMoment, high);
+                if (lowResidual * highResidual <= 0)
+                {
+                    while (high - low > tolerance)
                     {
-                        arm = (slice.XCenter - xOrigin) * Math.Sin(theta) - (0.5 * (slice.BottomLeftZ + slice.BottomRightZ) - zOrigin) * Math.Cos(theta);
+                        double middle = 0.5 * (low + high);
+                        if (Residual(isMoment, middle) * lowResidual > 0)
+                        {
+                            low = middle;
+                        }
+                        else
+                        {
+                            high = middle;
+                        }
                     }
-                    double m = MAlpha(i, theta, factor);
-                    resisting += resistingForces[i] * arm / m;
-                    driving += direction * drivingForces[i] * arm / m;
+                    return 0.5 * (low + high);
                 }
-                double newFactor = resisting / driving;
-                if (double.IsNaN(newFactor) || double.IsInfinity(newFactor) || newFactor <= 0)
-                {
-                    return double.NaN;
-                }
-                if (Math.Abs(newFactor - factor) < tolerance)
-                {
-                    return newFactor;
-                }
-                factor = newFactor;
+                low = high;
+                lowResidual = highResidual;
             }
             return double.NaN;
         }
 
         /// <summary>
-        /// The net interslice force on slice i, at inclination theta, is (resisting / F - direction x driving) / MAlpha.
+        /// The sum of the net interslice forces, or of their moments and those of the free water, at factor F.
         /// </summary>
-        private double MAlpha(int i, double theta, double factor)
+        private double Residual(bool isMoment, double factor)
         {
-            return direction * Math.Cos(theta - angles[i]) + tanPhis[i] * Math.Sin(theta - angles[i]) / factor;
+            double residual = isMoment ? waterMoment : 0.0;
+            for (int i = 0; i < angles.Length; i++)
+            {
+                residual += (resistingForces[i] / factor - direction * drivingForces[i]) * (isMoment ? arms[i] : 1.0) / MAlpha(i, factor);
+            }
+            return residual;
+        }
+
+        /// <summary>
+        /// The net interslice force on slice i, at the inclination set, is (resisting / F - direction x driving) / MAlpha.
+        /// </summary>
+        private double MAlpha(int i, double factor)
+        {
+            return direction * cosines[i] + tanPhis[i] * sines[i] / factor;
         }
 
         /// <summary>
@@ -199,8 +299,8 @@ namespace Quarovan.WTIStability.Calculation
             for (int i = 0; i < angles.Length; i++)
             {
                 Slice slice = slidingCurve.Slices[i];
-                double net = (resistingForces[i] / factor - direction * drivingForces[i]) / MAlpha(i, theta, factor);
-                slice.NormalStress = (normalForces[i] - net * Math.Sin(theta - angles[i])) / slice.ArcLength;
+                double net = (resistingForces[i] / factor - direction * drivingForces[i]) / MAlpha(i, factor);
+                slice.NormalStress = (normalForces[i] - net * sines[i]) / slice.ArcLength;
                 slice.ShearStress = slice.Cohesion + slice.NormalStress * tanPhis[i];
 
                 double rightForce = force - net;

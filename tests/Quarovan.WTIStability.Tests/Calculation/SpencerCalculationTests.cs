@@ -14,11 +14,15 @@ namespace Quarovan.WTIStability.Tests.Calculation
         [InlineData(SearchAlgorithm.GeneticAlgorithm)]
         [InlineData(SearchAlgorithm.LevenbergMarquardt)]
         [InlineData(SearchAlgorithm.LmAfterGa)]
-        public void RunCalculation_SpencerSearch_FindsAPlaneBetweenTheBoundaryPlanesFromSurfaceToSurface(SearchAlgorithm algorithm)
+        public void RunCalculation_SpencerSearchOnTheUpliftPolder_FindsAPlaneBetweenTheBoundaryPlanesAtMostNearAGivenOne(SearchAlgorithm algorithm)
         {
-            StabilityModel model = DikeSearch(algorithm);
+            StabilityModel model = TestModels.UpliftPolder();
+            model.ModelOption = ModelOptions.Spencer;
+            model.SearchAlgorithm = algorithm;
+            StabilityModel given = SinglePlane(TestModels.UpliftPolder(), TestModels.Line<SlipPlane>(28, 5, 32, 1.05, 36, -1.32, 40, -2.68, 44, -3.2, 48, -2.97, 52, -1.95, 56, 0).CalcPoints);
 
             CalculationResult result = new StabilityCalculation().RunCalculation(model);
+            new StabilityCalculation().RunCalculation(given);
 
             Assert.Equal(CalculationResult.Succeeded, result);
             List<Point2D> points = ((SlidingPlane) model.MinimumSafetyCurve).SpencerSlipPlane;
@@ -27,6 +31,7 @@ namespace Quarovan.WTIStability.Tests.Calculation
                 Assert.InRange(points[i].Z, model.SlipPlanes[1].CalcPoints[i].Z - 1e-9, model.SlipPlanes[0].CalcPoints[i].Z + 1e-9);
             }
             Assert.Equal(model.SurfaceLine2.Geometry.GetZatX(points[points.Count - 1].X), points[points.Count - 1].Z, 6);
+            Assert.True(model.MinimumSafetyCurve.SafetyFactor <= 1.05 * given.MinimumSafetyCurve.SafetyFactor);
         }
 
         [Fact]
@@ -59,12 +64,15 @@ namespace Quarovan.WTIStability.Tests.Calculation
             Assert.Contains(failed.Messages, m => m.Message == LocalizationManager.GetTranslatedText(null, "SpencerCalculationError"));
         }
 
-        [Fact]
-        public void RunCalculation_SinglePlaneFollowingACircle_IsCalculatedAsItIsWithinFivePercentOfBishop()
+        [Theory]
+        [InlineData(false, 22, 18, 21, 10, 20)]
+        [InlineData(true, 42, 10, 15, 5, 13)]
+        public void RunCalculation_SinglePlaneFollowingACircle_IsCalculatedAsItIsWithinFivePercentOfBishop(bool upliftPolder, double xCentre, double zCentre, double radius, double zCrest, int count)
         {
-            StabilityModel bishop = TestModels.DrySlope();
-            bishop.MinimumSafetyCurve = new SlidingCircle { Center = new GeometryPoint(22, 18), Radius = 21 };
-            StabilityModel spencer = SinglePlane(Arc(22, 18, 21, 20));
+            StabilityModel bishop = upliftPolder ? TestModels.UpliftPolder() : TestModels.DrySlope();
+            bishop.OnlyMinimumSafetyCurve = true;
+            bishop.MinimumSafetyCurve = new SlidingCircle { Center = new GeometryPoint(xCentre, zCentre), Radius = radius };
+            StabilityModel spencer = SinglePlane(upliftPolder ? TestModels.UpliftPolder() : TestModels.DrySlope(), Arc(xCentre, zCentre, radius, zCrest, count));
 
             new StabilityCalculation().RunCalculation(bishop);
             CalculationResult result = new StabilityCalculation().RunCalculation(spencer);
@@ -78,7 +86,7 @@ namespace Quarovan.WTIStability.Tests.Calculation
         [Fact]
         public void RunCalculation_PlaneWithKinkBeyondAllowedAngle_IsRefused()
         {
-            StabilityModel model = SinglePlane(new List<Point2D> { new Point2D(2.58, 10), new Point2D(15, -3), new Point2D(32.8, 0) });
+            StabilityModel model = SinglePlane(TestModels.DrySlope(), new List<Point2D> { new Point2D(2.58, 10), new Point2D(15, -3), new Point2D(32.8, 0) });
             var calculation = new StabilityCalculation();
 
             CalculationResult result = calculation.RunCalculation(model);
@@ -97,21 +105,21 @@ namespace Quarovan.WTIStability.Tests.Calculation
             return model;
         }
 
-        private static StabilityModel SinglePlane(List<Point2D> points)
+        private static StabilityModel SinglePlane(StabilityModel model, List<Point2D> points)
         {
-            StabilityModel model = TestModels.DrySlope();
             model.OnlyMinimumSafetyCurve = false;
             model.ModelOption = ModelOptions.Spencer;
             model.SearchAlgorithm = SearchAlgorithm.GeneticAlgorithm;
             var plane = new SlipPlane();
             plane.CalcPoints.AddRange(points);
+            model.SlipPlanes.Clear();
             model.SlipPlanes.Add(plane);
             return model;
         }
 
-        private static List<Point2D> Arc(double xCentre, double zCentre, double radius, int count)
+        private static List<Point2D> Arc(double xCentre, double zCentre, double radius, double zCrest, int count)
         {
-            double xLeft = xCentre - Math.Sqrt(radius * radius - (zCentre - 10) * (zCentre - 10));
+            double xLeft = xCentre - Math.Sqrt(radius * radius - (zCentre - zCrest) * (zCentre - zCrest));
             double xRight = xCentre + Math.Sqrt(radius * radius - zCentre * zCentre);
             var points = new List<Point2D>();
             for (int i = 0; i < count; i++)
