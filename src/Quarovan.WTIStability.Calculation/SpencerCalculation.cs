@@ -90,20 +90,19 @@ namespace Quarovan.WTIStability.Calculation
             {
                 return slidingCurve.SafetyFactor;
             }
-            double[] previousThetas = { 0.0, 0.0 };
             double[] previousDifferences = { difference0, difference0 };
             for (int step = 1; step <= inclinationSteps; step++)
             {
                 for (int side = 0; side < 2; side++)
                 {
-                    double theta = (side == 0 ? step : -step) * inclinationStep;
+                    double sideStep = side == 0 ? inclinationStep : -inclinationStep;
+                    double theta = step * sideStep;
                     double difference = Difference(slidingCurve, theta);
                     if (Math.Abs(difference) < tolerance ||
-                        difference * previousDifferences[side] < 0 && Bisect(slidingCurve, previousThetas[side], previousDifferences[side], theta))
+                        difference * previousDifferences[side] < 0 && Bisect(slidingCurve, theta - sideStep, previousDifferences[side], theta))
                     {
                         return slidingCurve.SafetyFactor;
                     }
-                    previousThetas[side] = theta;
                     previousDifferences[side] = difference;
                 }
             }
@@ -129,6 +128,9 @@ namespace Quarovan.WTIStability.Calculation
             horizontalForces = new double[count];
             angles = new double[count];
             tanPhis = new double[count];
+            cosines = new double[count];
+            sines = new double[count];
+            arms = new double[count];
             waterMoment = 0.0;
             double sumDriving = 0.0;
             for (int i = 0; i < count; i++)
@@ -212,11 +214,7 @@ namespace Quarovan.WTIStability.Calculation
         /// </summary>
         private void SetInclination(SlidingCurve slidingCurve, double theta)
         {
-            int count = angles.Length;
-            cosines = new double[count];
-            sines = new double[count];
-            arms = new double[count];
-            for (int i = 0; i < count; i++)
+            for (int i = 0; i < angles.Length; i++)
             {
                 Slice slice = slidingCurve.Slices[i];
                 cosines[i] = Math.Cos(theta - angles[i]);
