@@ -20,13 +20,16 @@ namespace Quarovan.WTIStability.Calculation
         }
 
         /// <summary>
-        /// Tells whether the curve has slices and both its ends lie within the x range of the surface line.
+        /// Tells whether the curve has slices, a dual circle also on the far side of each centre, and both its ends lie
+        /// within the x range of the surface line.
         /// </summary>
         /// <param name="slidingCurve">The curve.</param>
         /// <returns>True when the curve may be used.</returns>
         public bool IsValid(SlidingCurve slidingCurve)
         {
+            var dual = slidingCurve as SlidingDualCircle;
             return slidingCurve.Slices.Count > 0 &&
+                   (dual == null || (dual.LeftNumber >= 0 && dual.RightNumber < dual.Slices.Count)) &&
                    slidingCurve.LeftPoint.X >= surface.GetMinX() - tolerance &&
                    slidingCurve.RightPoint.X <= surface.GetMaxX() + tolerance;
         }

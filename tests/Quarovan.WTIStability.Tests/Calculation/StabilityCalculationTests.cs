@@ -38,6 +38,20 @@ namespace Quarovan.WTIStability.Tests.Calculation
         }
 
         [Fact]
+        public void RunCalculation_DualCircleMeetingTheSurfaceWithinAMillimetreOfItsCentre_IsRefused()
+        {
+            StabilityModel model = TestModels.UpliftPolder();
+            model.ModelOption = ModelOptions.UpliftVan;
+            model.OnlyMinimumSafetyCurve = true;
+            model.MinimumSafetyCurve = new SlidingDualCircle { ActiveCircle = { X = 42.6444, Z = 4.1877 }, PassiveCircle = { X = 41.9325, Z = -1.9994 }, TangentLine = -4.0271, LeftCircleIsActive = true };
+
+            CalculationResult result = new StabilityCalculation().RunCalculation(model);
+
+            Assert.Equal(CalculationResult.Succeeded, result);
+            Assert.Equal(9999.999, model.MinimumSafetyCurve.SafetyFactor);
+        }
+
+        [Fact]
         public void RunCalculation_MinimumOnGridEdge_MoveGridFollowsItToALowerFactor()
         {
             StabilityModel fixedGrid = TestModels.Dike();
