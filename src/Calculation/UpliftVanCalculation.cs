@@ -1160,7 +1160,7 @@ namespace Quarovan.WTIStability.Calculation
                     string errorMessage = string.Format(maximumNumberOfIterationsMomentEquilibrium, 15, slidingCurve);
                     LogMessages.Add(new LogMessage(LogMessageType.Error, this, errorMessage));
                 }
-                if (c1 >= 15)
+                if (c1 > 15)
                 {
                     fOneIteration = 9999.999;
 

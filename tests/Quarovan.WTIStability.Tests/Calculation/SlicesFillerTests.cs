@@ -38,15 +38,20 @@ namespace Quarovan.WTIStability.Tests.Calculation
         }
 
         [Fact]
-        public void FillSlice_Cpot_InterpolatesMeasuredSuOverTheLayer()
+        public void FillSlice_Cpot_InterpolatesMeasuredSuOverTheLayerAndContinuesItsTrendBelowTheProfile()
         {
             Soil clay = Clay(ShearStrengthModel.Cpot);
             clay.CuTop = 10;
             clay.CuBottom = 40;
 
             Slice slice = TestModels.FillSlice(TestModels.Blanket(clay));
+            StabilityModel thinLayer = TestModels.Blanket(clay);
+            thinLayer.SoilProfile = new SoilProfile2D();
+            thinLayer.SoilProfile.Surfaces.Add(TestModels.Layer(clay, false, 0, 0, 10, 0, 10, -1.5, 0, -1.5));
+            Slice belowProfile = TestModels.FillSlice(thinLayer);
 
             Assert.Equal(new[] { 30.0, 0.0 }, new[] { Math.Round(slice.Cohesion, 6), slice.Phi });
+            Assert.Equal(40 + 20 * 0.5, belowProfile.Cohesion, 6);
         }
 
         [Fact]

@@ -125,6 +125,7 @@ namespace Quarovan.WTIStability.Tests.Calculation
             StabilityModel inwards = TestModels.Dike();
             StabilityModel countryPath = TestModels.Dike();
             countryPath.GridOrientation = GridOrientation.CountryPath;
+            countryPath.SoilProfile.Surfaces.Reverse();
             var preProces = new PreProcesStabilityCalculation();
             preProces.InitializePreProcessStabilityCalculation(countryPath);
             preProces.StartPreProcessing(null);

@@ -968,7 +968,7 @@ namespace Quarovan.WTIStability.Calculation
                 double gradSuLeft = 0.0;
                 if ((topZLeft - bottomZLeft) > 0.0)
                 {
-                    gradSuLeft = (this.areas[this.Areas.Count - 2].TopLeftPoint.SuMeasured - this.areas[this.Areas.Count - 2].BottomLeftPoint.SuMeasured) / (topZLeft - bottomZLeft);
+                    gradSuLeft = (this.areas[this.Areas.Count - 2].BottomLeftPoint.SuMeasured - this.areas[this.Areas.Count - 2].TopLeftPoint.SuMeasured) / (topZLeft - bottomZLeft);
                 }
 
                 this.areas[this.Areas.Count - 1].TopLeftPoint.SuMeasured = this.areas[this.Areas.Count - 2].BottomLeftPoint.SuMeasured;
@@ -980,7 +980,7 @@ namespace Quarovan.WTIStability.Calculation
                 gradSuLeft = 0.0;
                 if ((topZLeft - bottomZLeft) > 0.0)
                 {
-                    gradSuLeft = (this.areas[this.Areas.Count - 2].TopRightPoint.SuMeasured - this.areas[this.Areas.Count - 2].BottomRightPoint.SuMeasured) / (topZLeft - bottomZLeft);
+                    gradSuLeft = (this.areas[this.Areas.Count - 2].BottomRightPoint.SuMeasured - this.areas[this.Areas.Count - 2].TopRightPoint.SuMeasured) / (topZLeft - bottomZLeft);
                 }
 
                 this.areas[this.Areas.Count - 1].TopRightPoint.SuMeasured = this.areas[this.Areas.Count - 2].BottomRightPoint.SuMeasured;

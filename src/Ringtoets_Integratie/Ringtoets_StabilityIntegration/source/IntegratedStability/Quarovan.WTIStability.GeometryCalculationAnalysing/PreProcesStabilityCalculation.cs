@@ -224,7 +224,7 @@ namespace Quarovan.WTIStability.Calculation
         {
             degreeOfConsolidationLoads.Consolidators.Add(trafficLoad);
             degreeOfConsolidationLoads.Consolidated.Add(profile2D.Surfaces);
-            for (var i = 0; i < (profile2D.Surfaces.Count - 1); i++)
+            for (var i = 0; i < profile2D.Surfaces.Count; i++)
             {
                 degreeOfConsolidationLoads.ConsolidationValues[i].Consolidator = trafficLoad;
                 degreeOfConsolidationLoads.ConsolidationValues[i].Consolidated = profile2D.Surfaces[i];
