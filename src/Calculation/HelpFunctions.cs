@@ -6,16 +6,16 @@ namespace Quarovan.WTIStability.Calculation
     {
         private static int GetCurveNumberFromPoint(Data.Geo.Point2D point, Data.Geo.GeometryPointString surface)
         {
-            int num = -1;
+            int curveNumber = -1;
             for (int i = 1; i < surface.CalcPoints.Count; i++)
             {
-                if (point.X >= (double)surface.CalcPoints[i - 1].X - 0.0001 && point.X <= (double)surface.CalcPoints[i].X + 0.0001 && point.Z >= (double)Math.Min(surface.CalcPoints[i - 1].Z, surface.CalcPoints[i].Z) - 0.0001 && point.Z <= (double)Math.Max(surface.CalcPoints[i - 1].Z, surface.CalcPoints[i].Z) + 0.0001)
+                if (point.X >= surface.CalcPoints[i - 1].X - 0.0001 && point.X <= surface.CalcPoints[i].X + 0.0001 && point.Z >= Math.Min(surface.CalcPoints[i - 1].Z, surface.CalcPoints[i].Z) - 0.0001 && point.Z <= Math.Max(surface.CalcPoints[i - 1].Z, surface.CalcPoints[i].Z) + 0.0001)
                 {
-                    num = i;
+                    curveNumber = i;
                     break;
                 }
             }
-            return num;
+            return curveNumber;
         }
 
         public static double GetSignedDistanceOnBoundary(Data.Geo.Point2D startPoint, Data.Geo.Point2D endPoint, Data.Geo.GeometryPointString surfaceLine)
@@ -25,108 +25,101 @@ namespace Quarovan.WTIStability.Calculation
 
         private static double GetDistanceOnBoundary(Data.Geo.Point2D startPoint, Data.Geo.Point2D endPoint, Data.Geo.GeometryPointString surface)
         {
-            double num = 0.0;
-            int num2 = 0;
-            Data.Geo.Point2D point2D = startPoint;
-            Data.Geo.Point2D point2D2 = endPoint;
-            bool flag = Math.Abs((double)startPoint.X - (double)endPoint.X) < 0.001;
-            if (flag)
+            double distance = 0.0;
+            int endCurveNumber = 0;
+            Data.Geo.Point2D leftPoint = startPoint;
+            Data.Geo.Point2D rightPoint = endPoint;
+            if (Math.Abs(startPoint.X - endPoint.X) < 0.001)
             {
-                num = (double)endPoint.Z - (double)startPoint.Z;
+                distance = endPoint.Z - startPoint.Z;
             }
             else
             {
-                bool flag2 = startPoint.X > endPoint.X;
-                if (flag2)
+                if (startPoint.X > endPoint.X)
                 {
-                    point2D = endPoint;
-                    point2D2 = startPoint;
+                    leftPoint = endPoint;
+                    rightPoint = startPoint;
                 }
-                int curveNumberFromPoint = HelpFunctions.GetCurveNumberFromPoint(point2D, surface);
-                bool flag3 = curveNumberFromPoint > 0;
-                if (flag3)
+                int curveNumberFromPoint = HelpFunctions.GetCurveNumberFromPoint(leftPoint, surface);
+                bool onSurface = curveNumberFromPoint > 0;
+                if (onSurface)
                 {
-                    num2 = HelpFunctions.GetCurveNumberFromPoint(point2D2, surface);
-                    flag3 = (num2 >= curveNumberFromPoint && num2 <= surface.CalcPoints.Count);
+                    endCurveNumber = HelpFunctions.GetCurveNumberFromPoint(rightPoint, surface);
+                    onSurface = (endCurveNumber >= curveNumberFromPoint && endCurveNumber <= surface.CalcPoints.Count);
                 }
-                if (flag3)
+                if (onSurface)
                 {
-                    bool flag4 = curveNumberFromPoint == num2;
-                    if (flag4)
+                    if (curveNumberFromPoint == endCurveNumber)
                     {
-                        num = HelpFunctions.Distance2D((double)point2D.X, (double)point2D.Z, (double)point2D2.X, (double)point2D2.Z);
+                        distance = HelpFunctions.Distance2D(leftPoint.X, leftPoint.Z, rightPoint.X, rightPoint.Z);
                     }
                     else
                     {
-                        num = HelpFunctions.Distance2D((double)point2D.X, (double)point2D.Z, (double)surface.CalcPoints[curveNumberFromPoint].X, (double)surface.CalcPoints[curveNumberFromPoint].Z);
-                        for (int i = curveNumberFromPoint + 1; i < num2; i++)
+                        distance = HelpFunctions.Distance2D(leftPoint.X, leftPoint.Z, surface.CalcPoints[curveNumberFromPoint].X, surface.CalcPoints[curveNumberFromPoint].Z);
+                        for (int i = curveNumberFromPoint + 1; i < endCurveNumber; i++)
                         {
-                            num += HelpFunctions.Distance2D((double)surface.CalcPoints[i].X, (double)surface.CalcPoints[i].Z, (double)surface.CalcPoints[i - 1].X, (double)surface.CalcPoints[i - 1].Z);
+                            distance += HelpFunctions.Distance2D(surface.CalcPoints[i].X, surface.CalcPoints[i].Z, surface.CalcPoints[i - 1].X, surface.CalcPoints[i - 1].Z);
                         }
-                        num += HelpFunctions.Distance2D((double)surface.CalcPoints[num2 - 1].X, (double)surface.CalcPoints[num2 - 1].Z, (double)point2D2.X, (double)point2D2.Z);
+                        distance += HelpFunctions.Distance2D(surface.CalcPoints[endCurveNumber - 1].X, surface.CalcPoints[endCurveNumber - 1].Z, rightPoint.X, rightPoint.Z);
                     }
                 }
             }
-            return num;
+            return distance;
         }
 
         public static void GetPointOnBoundaryAtDistance(ref Data.Geo.Point2D newPoint, Data.Geo.Point2D oldPoint, double aDistance, Data.Geo.GeometryPointString aSurface)
         {
-            int num = aSurface.CalcPoints.Count;
+            int pointCount = aSurface.CalcPoints.Count;
             int curveNumberFromPoint = HelpFunctions.GetCurveNumberFromPoint(oldPoint, aSurface);
-            bool flag = curveNumberFromPoint > 0;
-            int num2 = curveNumberFromPoint;
-            double num3 = 0.0;
-            double x = (double)oldPoint.X;
-            double z = (double)oldPoint.Z;
-            bool flag2 = aDistance >= 0.0;
-            if (flag2)
+            bool searching = curveNumberFromPoint > 0;
+            int curveNumber = curveNumberFromPoint;
+            double coveredDistance = 0.0;
+            double x = oldPoint.X;
+            double z = oldPoint.Z;
+            if (aDistance >= 0.0)
             {
-                while (flag)
+                while (searching)
                 {
-                    bool flag3 = num2 >= num;
-                    if (flag3)
+                    if (curveNumber >= pointCount)
                     {
                         break;
                     }
-                    double num4 = HelpFunctions.Distance2D(x, z, (double)aSurface.CalcPoints[num2].X, (double)aSurface.CalcPoints[num2].Z);
-                    bool flag4 = num4 > aDistance - num3;
-                    if (flag4)
+                    double segmentLength = HelpFunctions.Distance2D(x, z, aSurface.CalcPoints[curveNumber].X, aSurface.CalcPoints[curveNumber].Z);
+                    if (segmentLength > aDistance - coveredDistance)
                     {
-                        double num5 = (aDistance - num3) / num4;
-                        newPoint.X = x + num5 * (aSurface.CalcPoints[num2].X - x);
-                        newPoint.Z = z + num5 * (aSurface.CalcPoints[num2].Z - z);
-                        flag = false;
+                        double fraction = (aDistance - coveredDistance) / segmentLength;
+                        newPoint.X = x + fraction * (aSurface.CalcPoints[curveNumber].X - x);
+                        newPoint.Z = z + fraction * (aSurface.CalcPoints[curveNumber].Z - z);
+                        searching = false;
                     }
                     else
                     {
-                        num3 += num4;
-                        x = (double)aSurface.CalcPoints[num2].X;
-                        z = (double)aSurface.CalcPoints[num2].Z;
-                        num2++;
+                        coveredDistance += segmentLength;
+                        x = aSurface.CalcPoints[curveNumber].X;
+                        z = aSurface.CalcPoints[curveNumber].Z;
+                        curveNumber++;
                     }
                 }
             }
             else
             {
                 aDistance = -aDistance;
-                while (flag && num2 > 0)
+                while (searching && curveNumber > 0)
                 {
-                    double num6 = HelpFunctions.Distance2D(x, z, (double)aSurface.CalcPoints[num2 - 1].X, (double)aSurface.CalcPoints[num2 - 1].Z);
-                    bool flag5 = num6 > aDistance - num3;
-                    if (flag5)
+                    double segmentLength = HelpFunctions.Distance2D(x, z, aSurface.CalcPoints[curveNumber - 1].X, aSurface.CalcPoints[curveNumber - 1].Z);
+                    if (segmentLength > aDistance - coveredDistance)
                     {
-                        double num7 = (aDistance - num3) / num6;
-                        newPoint.X = x + num7 * (aSurface.CalcPoints[num2 - 1].X - x);
-                        newPoint.Z = z + num7 * (aSurface.CalcPoints[num2 - 1].Z - z);
-                        flag = false;
+                        double fraction = (aDistance - coveredDistance) / segmentLength;
+                        newPoint.X = x + fraction * (aSurface.CalcPoints[curveNumber - 1].X - x);
+                        newPoint.Z = z + fraction * (aSurface.CalcPoints[curveNumber - 1].Z - z);
+                        searching = false;
                     }
                     else
                     {
-                        num3 += num6;
-                        x = (double)aSurface.CalcPoints[num2 - 1].X;
-                        z = (double)aSurface.CalcPoints[num2 - 1].Z;
-                        num2--;
+                        coveredDistance += segmentLength;
+                        x = aSurface.CalcPoints[curveNumber - 1].X;
+                        z = aSurface.CalcPoints[curveNumber - 1].Z;
+                        curveNumber--;
                     }
                 }
             }
@@ -137,25 +130,22 @@ namespace Quarovan.WTIStability.Calculation
             bool result = false;
             xs = 0.0;
             ys = 0.0;
-            double num = x2 - x1;
-            double num2 = y2 - y1;
-            double num3 = x4 - x3;
-            double num4 = y4 - y3;
-            double num5 = num * num4 - num2 * num3;
-            bool flag = Math.Abs(num5) > 1E-10;
-            if (flag)
+            double dx1 = x2 - x1;
+            double dy1 = y2 - y1;
+            double dx2 = x4 - x3;
+            double dy2 = y4 - y3;
+            double denominator = dx1 * dy2 - dy1 * dx2;
+            if (Math.Abs(denominator) > 1E-10)
             {
-                double num6 = (num3 * (y1 - y3) - num4 * (x1 - x3)) / num5;
-                bool flag2 = num6 >= 0.0 && num6 <= 1.0;
-                if (flag2)
+                double fraction1 = (dx2 * (y1 - y3) - dy2 * (x1 - x3)) / denominator;
+                if (fraction1 >= 0.0 && fraction1 <= 1.0)
                 {
-                    double num7 = (num * (y1 - y3) - num2 * (x1 - x3)) / num5;
-                    bool flag3 = num7 >= 0.0 && num7 <= 1.0;
-                    if (flag3)
+                    double fraction2 = (dx1 * (y1 - y3) - dy1 * (x1 - x3)) / denominator;
+                    if (fraction2 >= 0.0 && fraction2 <= 1.0)
                     {
                         result = true;
-                        xs = x1 + num6 * num;
-                        ys = y1 + num6 * num2;
+                        xs = x1 + fraction1 * dx1;
+                        ys = y1 + fraction1 * dy1;
                     }
                 }
             }
@@ -164,158 +154,143 @@ namespace Quarovan.WTIStability.Calculation
 
         public static void Intersect_Circle_line(double xm, double ym, double r, double x1, double x2, double y1, double y2, out int ns, out double xs1, out double ys1, out double xs2, out double ys2)
         {
-            double[] array = new double[3];
-            double[] array2 = new double[3];
+            double[] xIntersections = new double[3];
+            double[] yIntersections = new double[3];
             ns = 0;
-            double num = x2 - x1;
-            double num2 = x1 - xm;
-            double num3 = y2 - y1;
-            double num4 = y1 - ym;
-            bool flag = Math.Abs(num) > 1E-08 || Math.Abs(num3) > 1E-08;
-            if (flag)
+            double dx = x2 - x1;
+            double dxCentre = x1 - xm;
+            double dy = y2 - y1;
+            double dyCentre = y1 - ym;
+            if (Math.Abs(dx) > 1E-08 || Math.Abs(dy) > 1E-08)
             {
-                double num5 = num * num + num3 * num3;
-                double num6 = 2.0 * (num * num2 + num3 * num4);
-                double num7 = num2 * num2 + num4 * num4 - r * r;
-                double num8 = num6 * num6 - 4.0 * num5 * num7;
-                bool flag2 = num8 > 1E-08;
-                double num9;
-                if (flag2)
+                double a = dx * dx + dy * dy;
+                double b = 2.0 * (dx * dxCentre + dy * dyCentre);
+                double c = dxCentre * dxCentre + dyCentre * dyCentre - r * r;
+                double discriminant = b * b - 4.0 * a * c;
+                double fraction;
+                if (discriminant > 1E-08)
                 {
-                    num9 = (-num6 + Math.Sqrt(num8)) / (2.0 * num5);
-                    bool flag3 = num9 >= -1E-08 && num9 <= 1.00000001;
-                    if (flag3)
+                    fraction = (-b + Math.Sqrt(discriminant)) / (2.0 * a);
+                    if (fraction >= -1E-08 && fraction <= 1.00000001)
                     {
                         ns++;
-                        array[ns] = x1 + num9 * num;
-                        array2[ns] = y1 + num9 * num3;
+                        xIntersections[ns] = x1 + fraction * dx;
+                        yIntersections[ns] = y1 + fraction * dy;
                     }
-                    num9 = (-num6 - Math.Sqrt(num8)) / (2.0 * num5);
-                    bool flag4 = num9 >= -1E-08 && num9 <= 1.00000001;
-                    if (flag4)
+                    fraction = (-b - Math.Sqrt(discriminant)) / (2.0 * a);
+                    if (fraction >= -1E-08 && fraction <= 1.00000001)
                     {
                         ns++;
-                        array[ns] = x1 + num9 * num;
-                        array2[ns] = y1 + num9 * num3;
+                        xIntersections[ns] = x1 + fraction * dx;
+                        yIntersections[ns] = y1 + fraction * dy;
                     }
                 }
                 else
                 {
-                    bool flag5 = Math.Abs(num8) <= 1E-08;
-                    if (flag5)
+                    if (Math.Abs(discriminant) <= 1E-08)
                     {
-                        num9 = -num6 / (2.0 * num5);
-                        bool flag6 = num9 >= -1E-08 && num9 <= 1.00000001;
-                        if (flag6)
+                        fraction = -b / (2.0 * a);
+                        if (fraction >= -1E-08 && fraction <= 1.00000001)
                         {
                             ns++;
-                            array[ns] = x1 + num9 * num;
-                            array2[ns] = y1 + num9 * num3;
+                            xIntersections[ns] = x1 + fraction * dx;
+                            yIntersections[ns] = y1 + fraction * dy;
                         }
                     }
                 }
             }
             else
             {
-                bool flag7 = Math.Abs(Math.Pow(num2, 2.0) + Math.Pow(num4, 2.0) - Math.Pow(r, 2.0)) < 1E-08;
-                if (flag7)
+                if (Math.Abs(Math.Pow(dxCentre, 2.0) + Math.Pow(dyCentre, 2.0) - Math.Pow(r, 2.0)) < 1E-08)
                 {
                     ns++;
-                    array[ns] = x1;
-                    array2[ns] = y1;
+                    xIntersections[ns] = x1;
+                    yIntersections[ns] = y1;
                 }
             }
-            xs1 = array[1];
-            ys1 = array2[1];
-            xs2 = array[2];
-            ys2 = array2[2];
+            xs1 = xIntersections[1];
+            ys1 = yIntersections[1];
+            xs2 = xIntersections[2];
+            ys2 = yIntersections[2];
         }
         
         public static Data.Geo.GeometryPointString GetIntersectionPointsCircleAndline(Circle circle, Data.Geo.GeometryPointString pointString)
         {
-            double[] array = new double[3];
-            double[] array2 = new double[3];
-            int num = 0;
-            double num2 = pointString.CalcPoints[1].X - pointString.CalcPoints[0].X;
-            double num3 = (double)pointString.CalcPoints[0].X - circle.Xcentre;
-            double num4 = pointString.CalcPoints[1].Z - pointString.CalcPoints[0].Z;
-            double num5 = (double)pointString.CalcPoints[0].Z - circle.Zcentre;
-            bool flag = Math.Abs(num2) > 1E-08 || Math.Abs(num4) > 1E-08;
-            if (flag)
+            double[] xIntersections = new double[3];
+            double[] zIntersections = new double[3];
+            int count = 0;
+            double dx = pointString.CalcPoints[1].X - pointString.CalcPoints[0].X;
+            double dxCentre = pointString.CalcPoints[0].X - circle.Xcentre;
+            double dz = pointString.CalcPoints[1].Z - pointString.CalcPoints[0].Z;
+            double dzCentre = pointString.CalcPoints[0].Z - circle.Zcentre;
+            if (Math.Abs(dx) > 1E-08 || Math.Abs(dz) > 1E-08)
             {
-                double num6 = num2 * num2 + num4 * num4;
-                double num7 = 2.0 * (num2 * num3 + num4 * num5);
-                double num8 = num3 * num3 + num5 * num5 - circle.Radius * circle.Radius;
-                double num9 = num7 * num7 - 4.0 * num6 * num8;
-                bool flag2 = num9 > 1E-08;
-                double num10;
-                if (flag2)
+                double a = dx * dx + dz * dz;
+                double b = 2.0 * (dx * dxCentre + dz * dzCentre);
+                double c = dxCentre * dxCentre + dzCentre * dzCentre - circle.Radius * circle.Radius;
+                double discriminant = b * b - 4.0 * a * c;
+                double fraction;
+                if (discriminant > 1E-08)
                 {
-                    num10 = (-num7 + Math.Sqrt(num9)) / (2.0 * num6);
-                    bool flag3 = num10 >= -1E-08 && num10 <= 1.00000001;
-                    if (flag3)
+                    fraction = (-b + Math.Sqrt(discriminant)) / (2.0 * a);
+                    if (fraction >= -1E-08 && fraction <= 1.00000001)
                     {
-                        num++;
-                        array[num] = (double)pointString.CalcPoints[0].X + num10 * num2;
-                        array2[num] = (double)pointString.CalcPoints[0].Z + num10 * num4;
+                        count++;
+                        xIntersections[count] = pointString.CalcPoints[0].X + fraction * dx;
+                        zIntersections[count] = pointString.CalcPoints[0].Z + fraction * dz;
                     }
-                    num10 = (-num7 - Math.Sqrt(num9)) / (2.0 * num6);
-                    bool flag4 = num10 >= -1E-08 && num10 <= 1.00000001;
-                    if (flag4)
+                    fraction = (-b - Math.Sqrt(discriminant)) / (2.0 * a);
+                    if (fraction >= -1E-08 && fraction <= 1.00000001)
                     {
-                        num++;
-                        array[num] = (double)pointString.CalcPoints[0].X + num10 * num2;
-                        array2[num] = (double)pointString.CalcPoints[0].Z + num10 * num4;
+                        count++;
+                        xIntersections[count] = pointString.CalcPoints[0].X + fraction * dx;
+                        zIntersections[count] = pointString.CalcPoints[0].Z + fraction * dz;
                     }
                 }
                 else
                 {
-                    bool flag5 = Math.Abs(num9) <= 1E-08;
-                    if (flag5)
+                    if (Math.Abs(discriminant) <= 1E-08)
                     {
-                        num10 = -num7 / (2.0 * num6);
-                        bool flag6 = num10 >= -1E-08 && num10 <= 1.00000001;
-                        if (flag6)
+                        fraction = -b / (2.0 * a);
+                        if (fraction >= -1E-08 && fraction <= 1.00000001)
                         {
-                            num++;
-                            array[num] = (double)pointString.CalcPoints[0].X + num10 * num2;
-                            array2[num] = (double)pointString.CalcPoints[0].Z + num10 * num4;
+                            count++;
+                            xIntersections[count] = pointString.CalcPoints[0].X + fraction * dx;
+                            zIntersections[count] = pointString.CalcPoints[0].Z + fraction * dz;
                         }
                     }
                 }
             }
             else
             {
-                bool flag7 = Math.Abs(Math.Pow(num3, 2.0) + Math.Pow(num5, 2.0) - Math.Pow(circle.Radius, 2.0)) < 1E-08;
-                if (flag7)
+                if (Math.Abs(Math.Pow(dxCentre, 2.0) + Math.Pow(dzCentre, 2.0) - Math.Pow(circle.Radius, 2.0)) < 1E-08)
                 {
-                    num++;
-                    array[num] = (double)pointString.CalcPoints[0].X;
-                    array2[num] = (double)pointString.CalcPoints[0].Z;
+                    count++;
+                    xIntersections[count] = pointString.CalcPoints[0].X;
+                    zIntersections[count] = pointString.CalcPoints[0].Z;
                 }
             }
             return new Data.Geo.GeometryPointString
             {
                 CalcPoints = 
 				{
-					new Data.Geo.Point2D(array[1], array2[1]),
-					new Data.Geo.Point2D(array[2], array2[2])
+					new Data.Geo.Point2D(xIntersections[1], zIntersections[1]),
+					new Data.Geo.Point2D(xIntersections[2], zIntersections[2])
 				}
             };
         }
 
         public static double Distance2D(double x1, double z1, double x2, double z2)
         {
-            double num = x1 - x2;
-            double num2 = z1 - z2;
-            return Math.Sqrt(num * num + num2 * num2);
+            double dx = x1 - x2;
+            double dz = z1 - z2;
+            return Math.Sqrt(dx * dx + dz * dz);
         }
 
         public static double LinInpolY(double xs, double ys, double xe, double ye, double xi)
         {
             double result;
-            bool flag = Math.Abs(xe - xs) < 1E-15;
-            if (flag)
+            if (Math.Abs(xe - xs) < 1E-15)
             {
                 result = (ye + ys) * 0.5;
             }
@@ -330,12 +305,11 @@ namespace Quarovan.WTIStability.Calculation
             Data.Geo.GeometryPointString geometryPointString = new Data.Geo.GeometryPointString();
             for (int i = 0; i < surfaceLine.CalcPoints.Count - 1; i++)
             {
-                double x = (double)surfaceLine.CalcPoints[i].X;
-                double z = (double)surfaceLine.CalcPoints[i].Z;
-                double x2 = (double)surfaceLine.CalcPoints[i + 1].X;
-                double z2 = (double)surfaceLine.CalcPoints[i + 1].Z;
-                bool flag = Math.Abs(x - x2) < 0.0005;
-                if (flag)
+                double x = surfaceLine.CalcPoints[i].X;
+                double z = surfaceLine.CalcPoints[i].Z;
+                double x2 = surfaceLine.CalcPoints[i + 1].X;
+                double z2 = surfaceLine.CalcPoints[i + 1].Z;
+                if (Math.Abs(x - x2) < 0.0005)
                 {
                     geometryPointString.CalcPoints.Add(new Data.Geo.Point2D(x, z));
                     geometryPointString.CalcPoints.Add(new Data.Geo.Point2D(x, z2));
@@ -351,15 +325,14 @@ namespace Quarovan.WTIStability.Calculation
             try
             {
                 double d = xCentre - x;
-                double num = radius * radius - d * d;
-                bool flag = num <= 1E-06;
-                if (flag)
+                double dzSquared = radius * radius - d * d;
+                if (dzSquared <= 1E-06)
                 {
                     result = zCentre;
                 }
                 else
                 {
-                    result = zCentre - Math.Sqrt(num);
+                    result = zCentre - Math.Sqrt(dzSquared);
                 }
             }
             catch
