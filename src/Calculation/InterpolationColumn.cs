@@ -468,19 +468,19 @@ namespace Quarovan.WTIStability.Calculation
                 waternetPoresRight = null;
             }
 
-            List<Waternet.IntersectWaterLine> waternetNormLeftList;
-            List<Waternet.IntersectWaterLine> waternetNormRightList;
+            List<Waternet.IntersectWaterLine> waternetDailyLeftList;
+            List<Waternet.IntersectWaterLine> waternetDailyRightList;
 
             //// Performance improvement: Only if waternetDaily <> null and waternetDaily.PhreaticLine <> null
             if (waternetDaily != null && waternetDaily.PhreaticLine != null)
             {
-                waternetNormLeftList = waternetDaily.IntersectListOnlyWaterlines(this.helpLeftX);
-                waternetNormRightList = waternetDaily.IntersectListOnlyWaterlines(this.helpRightX);
+                waternetDailyLeftList = waternetDaily.IntersectListOnlyWaterlines(this.helpLeftX);
+                waternetDailyRightList = waternetDaily.IntersectListOnlyWaterlines(this.helpRightX);
             }
             else
             {
-                waternetNormLeftList = null;
-                waternetNormRightList = null;
+                waternetDailyLeftList = null;
+                waternetDailyRightList = null;
                 this.helpZFreaLeftDaily = double.NaN;
                 this.helpZFreaRightDaily = double.NaN;
             }
@@ -490,7 +490,7 @@ namespace Quarovan.WTIStability.Calculation
                 this.helpZFreaLeft,
                 this.helpZFreaLeftDaily,
                 waternetPoresLeft,
-                waternetNormLeftList,
+                waternetDailyLeftList,
                 this.helpZPreconBounLeft);
 
             this.helpRightpoints = this.GetZCoordinates(
@@ -498,7 +498,7 @@ namespace Quarovan.WTIStability.Calculation
                 this.helpZFreaRight,
                 this.helpZFreaRightDaily,
                 waternetPoresRight,
-                waternetNormRightList,
+                waternetDailyRightList,
                 this.helpZPreconBounRight);
 
             if (this.helpLeftpoints.Count != this.helpRightpoints.Count)
@@ -686,19 +686,18 @@ namespace Quarovan.WTIStability.Calculation
         /// <returns>Returns a boolean which indicates if the z coordinate is present in the collection or not.</returns>
         private bool IsNotPresent(List<double> result, double aZCoor)
         {
-            bool delta = true;
+            bool isNotPresent = true;
 
-            foreach (double j in result)
+            foreach (double resultPoint in result)
             {
-                double resultPoint = (double)j;
                 if (Math.Abs(aZCoor - resultPoint) <= 0.001)
                 {
-                    delta = false;
+                    isNotPresent = false;
                     break;
                 }
             }
 
-            return delta;
+            return isNotPresent;
         }
 
         /// <summary>
@@ -819,8 +818,8 @@ namespace Quarovan.WTIStability.Calculation
             double horTotalStressLeft, horTotalStressRight;
             double horTotalStressOutsideColumnLeft = 0.0;
             double horTotalStressOutsideColumnRight = 0.0;
-            double porePressureTotalLeft;
-            double porePressureTotalRight;
+            double totalStressLeft;
+            double totalStressRight;
             double porePressureLeft = 0.0;
             double porePressureRight = 0.0;
             if (this.Areas.Count > 0)
@@ -910,11 +909,11 @@ namespace Quarovan.WTIStability.Calculation
                 this.areas[i].BottomLeftPoint.StressesNormal.SoilStress = soilstressBoundery.LeftValue;
                 this.areas[i].BottomRightPoint.StressesNormal.SoilStress = soilstressBoundery.RightValue;
 
-                porePressureTotalLeft = horTotalStressOutsideColumnLeft + porePressureLeft + this.UniformLoadTempMagnitude + this.UniformLoadPermMagnitude;
-                porePressureTotalRight = horTotalStressOutsideColumnRight + porePressureRight + this.UniformLoadTempMagnitude + this.UniformLoadPermMagnitude;
+                totalStressLeft = horTotalStressOutsideColumnLeft + porePressureLeft + this.UniformLoadTempMagnitude + this.UniformLoadPermMagnitude;
+                totalStressRight = horTotalStressOutsideColumnRight + porePressureRight + this.UniformLoadTempMagnitude + this.UniformLoadPermMagnitude;
 
                 //// total stress inside column
-                AreaBoundary totalstressBoundery = this.GetAreaBoundaryValuesByExtrapolation(porePressureTotalLeft, porePressureTotalRight);
+                AreaBoundary totalstressBoundery = this.GetAreaBoundaryValuesByExtrapolation(totalStressLeft, totalStressRight);
                 this.areas[i].BottomLeftPoint.StressesNormal.TotalStress = totalstressBoundery.LeftValue;
                 this.areas[i].BottomRightPoint.StressesNormal.TotalStress = totalstressBoundery.RightValue;
             }
@@ -963,29 +962,29 @@ namespace Quarovan.WTIStability.Calculation
 
             if (this.areas[this.Areas.Count - 1].Soil.ShearStrengthModel == ShearStrengthModel.Cpot)
             {
-                double topZLeft = this.areas[this.Areas.Count - 2].TopLeftPoint.ZCoordinate;
-                double bottomZLeft = this.areas[this.Areas.Count - 2].BottomLeftPoint.ZCoordinate;
-                double gradSuLeft = 0.0;
-                if ((topZLeft - bottomZLeft) > 0.0)
+                double topZ = this.areas[this.Areas.Count - 2].TopLeftPoint.ZCoordinate;
+                double bottomZ = this.areas[this.Areas.Count - 2].BottomLeftPoint.ZCoordinate;
+                double gradSu = 0.0;
+                if ((topZ - bottomZ) > 0.0)
                 {
-                    gradSuLeft = (this.areas[this.Areas.Count - 2].BottomLeftPoint.SuMeasured - this.areas[this.Areas.Count - 2].TopLeftPoint.SuMeasured) / (topZLeft - bottomZLeft);
+                    gradSu = (this.areas[this.Areas.Count - 2].BottomLeftPoint.SuMeasured - this.areas[this.Areas.Count - 2].TopLeftPoint.SuMeasured) / (topZ - bottomZ);
                 }
 
                 this.areas[this.Areas.Count - 1].TopLeftPoint.SuMeasured = this.areas[this.Areas.Count - 2].BottomLeftPoint.SuMeasured;
                 this.areas[this.Areas.Count - 1].BottomLeftPoint.SuMeasured = this.areas[this.Areas.Count - 1].TopLeftPoint.SuMeasured +
-                    (gradSuLeft * (this.areas[this.Areas.Count - 1].TopLeftPoint.ZCoordinate - this.areas[this.Areas.Count - 1].BottomLeftPoint.ZCoordinate));
+                    (gradSu * (this.areas[this.Areas.Count - 1].TopLeftPoint.ZCoordinate - this.areas[this.Areas.Count - 1].BottomLeftPoint.ZCoordinate));
 
-                topZLeft = this.areas[this.Areas.Count - 2].TopRightPoint.ZCoordinate;
-                bottomZLeft = this.areas[this.Areas.Count - 2].BottomRightPoint.ZCoordinate;
-                gradSuLeft = 0.0;
-                if ((topZLeft - bottomZLeft) > 0.0)
+                topZ = this.areas[this.Areas.Count - 2].TopRightPoint.ZCoordinate;
+                bottomZ = this.areas[this.Areas.Count - 2].BottomRightPoint.ZCoordinate;
+                gradSu = 0.0;
+                if ((topZ - bottomZ) > 0.0)
                 {
-                    gradSuLeft = (this.areas[this.Areas.Count - 2].BottomRightPoint.SuMeasured - this.areas[this.Areas.Count - 2].TopRightPoint.SuMeasured) / (topZLeft - bottomZLeft);
+                    gradSu = (this.areas[this.Areas.Count - 2].BottomRightPoint.SuMeasured - this.areas[this.Areas.Count - 2].TopRightPoint.SuMeasured) / (topZ - bottomZ);
                 }
 
                 this.areas[this.Areas.Count - 1].TopRightPoint.SuMeasured = this.areas[this.Areas.Count - 2].BottomRightPoint.SuMeasured;
                 this.areas[this.Areas.Count - 1].BottomRightPoint.SuMeasured = this.areas[this.Areas.Count - 1].TopRightPoint.SuMeasured +
-                    (gradSuLeft * (this.areas[this.Areas.Count - 1].TopRightPoint.ZCoordinate - this.areas[this.Areas.Count - 1].BottomRightPoint.ZCoordinate));
+                    (gradSu * (this.areas[this.Areas.Count - 1].TopRightPoint.ZCoordinate - this.areas[this.Areas.Count - 1].BottomRightPoint.ZCoordinate));
             }
         }
 
@@ -1053,11 +1052,11 @@ namespace Quarovan.WTIStability.Calculation
                 this.areas[i].BottomLeftPoint.StressesDaily.SoilStress = soilstressBoundery.LeftValue;
                 this.areas[i].BottomRightPoint.StressesDaily.SoilStress = soilstressBoundery.RightValue;
 
-                double porePressureTotalLeftDaily = horTotalStressOutsideColumnLeftDaily + porePressureLeftDaily + this.UniformLoadTempMagnitude + this.UniformLoadPermMagnitude;
-                double porePressureTotalRightDaily = horTotalStressOutsideColumnRightDaily + porePressureRightDaily + this.UniformLoadTempMagnitude + this.UniformLoadPermMagnitude;
+                double totalStressLeftDaily = horTotalStressOutsideColumnLeftDaily + porePressureLeftDaily + this.UniformLoadTempMagnitude + this.UniformLoadPermMagnitude;
+                double totalStressRightDaily = horTotalStressOutsideColumnRightDaily + porePressureRightDaily + this.UniformLoadTempMagnitude + this.UniformLoadPermMagnitude;
 
                 //// total stress inside column
-                AreaBoundary totalstressBoundery = this.GetAreaBoundaryValuesByExtrapolation(porePressureTotalLeftDaily, porePressureTotalRightDaily);
+                AreaBoundary totalstressBoundery = this.GetAreaBoundaryValuesByExtrapolation(totalStressLeftDaily, totalStressRightDaily);
                 this.areas[i].BottomLeftPoint.StressesDaily.TotalStress = totalstressBoundery.LeftValue;
                 this.areas[i].BottomRightPoint.StressesDaily.TotalStress = totalstressBoundery.RightValue;
             }
@@ -1187,13 +1186,13 @@ namespace Quarovan.WTIStability.Calculation
         /// <summary>
         /// Rounds a value to three digits after the decimal point, midpoints away from zero.
         /// </summary>
-        /// <param name="valueLeft"> One value.</param>
+        /// <param name="value"> One value.</param>
         /// <returns>
         /// returns rounded value three digits after comma.
         /// </returns>
-        private static double RoundThreeDigits(double valueLeft)
+        private static double RoundThreeDigits(double value)
         {
-            return Math.Round(valueLeft, 3, MidpointRounding.AwayFromZero);
+            return Math.Round(value, 3, MidpointRounding.AwayFromZero);
         }
 
         /// <summary>
@@ -1204,8 +1203,7 @@ namespace Quarovan.WTIStability.Calculation
         /// </returns>
         private double GetXAtTwoThird()
         {
-            double xThreeTwo = this.XLeft + (2.0 * (this.XRight - this.XLeft) / 3.0);
-            return xThreeTwo;
+            return this.XLeft + (2.0 * (this.XRight - this.XLeft) / 3.0);
         }
 
         /// <summary>
@@ -1216,8 +1214,7 @@ namespace Quarovan.WTIStability.Calculation
         /// </returns>
         private double GetXAtOneThird()
         {
-            double xOneThree = this.XLeft + ((this.XRight - this.XLeft) / 3.0);
-            return xOneThree;
+            return this.XLeft + ((this.XRight - this.XLeft) / 3.0);
         }
 
         /// <summary>
@@ -1269,8 +1266,8 @@ namespace Quarovan.WTIStability.Calculation
             double waternetUpDistance = 999;
             double waternetDownDistance = 999;
             double zht;
-            int upWaternetFound = 0;
-            int downWaternetFound = 0;
+            int upWaterlineIndex = 0;
+            int downWaterlineIndex = 0;
 
             List<double> distances = new List<double>();
 
@@ -1289,7 +1286,7 @@ namespace Quarovan.WTIStability.Calculation
                     if (!isUpWaterlineFound)
                     {
                         waternetUpDistance = Math.Abs(distances[i]);
-                        upWaternetFound = i;
+                        upWaterlineIndex = i;
                         isUpWaterlineFound = true;
                     }
                     else
@@ -1297,7 +1294,7 @@ namespace Quarovan.WTIStability.Calculation
                         if (Math.Abs(distances[i]) < waternetUpDistance)
                         {
                             waternetUpDistance = Math.Abs(distances[i]);
-                            upWaternetFound = i;
+                            upWaterlineIndex = i;
                         }
                     }
                 }
@@ -1306,7 +1303,7 @@ namespace Quarovan.WTIStability.Calculation
                     if (!isDownWaterlineFound)
                     {
                         waternetDownDistance = Math.Abs(distances[i]);
-                        downWaternetFound = i;
+                        downWaterlineIndex = i;
                         isDownWaterlineFound = true;
                     }
                     else
@@ -1314,7 +1311,7 @@ namespace Quarovan.WTIStability.Calculation
                         if (Math.Abs(distances[i]) < waternetDownDistance)
                         {
                             waternetDownDistance = Math.Abs(distances[i]);
-                            downWaternetFound = i;
+                            downWaterlineIndex = i;
                         }
                     }
                 }
@@ -1327,7 +1324,7 @@ namespace Quarovan.WTIStability.Calculation
             }
             else
             {
-                GeometryPointString headLine = waternetList[upWaternetFound].HeadLine;
+                GeometryPointString headLine = waternetList[upWaterlineIndex].HeadLine;
                 if (headLine != null)
                 {
                     zht = headLine.GetZatX(x);
@@ -1344,10 +1341,10 @@ namespace Quarovan.WTIStability.Calculation
             }
             else
             {
-                GeometryPointString headLine = waternetList[downWaternetFound].HeadLine;
+                GeometryPointString headLine = waternetList[downWaterlineIndex].HeadLine;
                 if (headLine != null)
                 {
-                    double zhb = waternetList[downWaternetFound].HeadLine.GetZatX(x);
+                    double zhb = waternetList[downWaterlineIndex].HeadLine.GetZatX(x);
                     if (Math.Abs(waternetUpDistance + waternetDownDistance) <= 0.01)
                     {
                         if (down)

@@ -239,11 +239,11 @@ namespace Quarovan.WTIStability.Calculation
         {
             double d = Math.Abs(zTop - zBottom);
             double p = Math.Min(poreTop, poreBottom);
-            double mom = p * d;
+            double force = p * d;
 
             double a = Math.Abs(zRotPoint - 0.5 * (zTop + zBottom));
-            double mom2 = mom * a;
-            mom = 0.5 * d * Math.Abs(poreTop - poreBottom);
+            double moment = force * a;
+            force = 0.5 * d * Math.Abs(poreTop - poreBottom);
 
             double a2;
             if (poreTop < poreBottom)
@@ -255,8 +255,8 @@ namespace Quarovan.WTIStability.Calculation
                 a2 = Math.Abs(zRotPoint - (zTop - d / 3));
             }
 
-            mom2 += mom * a2;
-            return mom2;
+            moment += force * a2;
+            return moment;
         }
 
         #endregion
@@ -759,8 +759,7 @@ namespace Quarovan.WTIStability.Calculation
             drivingMomentLeftSide += WaterMomentOnVerticals(kolom);
 
             // Reckon intern pore pressure above circle
-            double resBuiten = DetermineWaterMomentOnCircleEnd(kolom, true);
-            drivingMomentLeftSide += resBuiten;
+            drivingMomentLeftSide += DetermineWaterMomentOnCircleEnd(kolom, true);
 
             return drivingMomentLeftSide;
         }
@@ -890,7 +889,7 @@ namespace Quarovan.WTIStability.Calculation
                     alpha = -alpha;
                 }
 
-                double tauMax;
+                double normalStress;
                 double alphaMin = 0.5*Math.Atan(tanPhi/factorFo) - Math.PI/4;
                 if (alpha <= alphaMin)
                 {
@@ -898,20 +897,20 @@ namespace Quarovan.WTIStability.Calculation
                 }
 
                 double tanAlpha = Math.Tan(alpha);
-                tauMax = ((factorFo*slidingCurve.Slices[i].EffectiveStress) - (cohesion*tanAlpha))
+                normalStress = ((factorFo*slidingCurve.Slices[i].EffectiveStress) - (cohesion*tanAlpha))
                          /(factorFo + (tanPhi*tanAlpha));
 
-                double tauMax2 = (cohesion + (slidingCurve.Slices[i].EffectiveStress * tanPhi)) /
+                double tauMax = (cohesion + (slidingCurve.Slices[i].EffectiveStress * tanPhi)) /
                                  (1 + (tanPhi*tanAlpha/factorFo));
 
                 sum = sum
                       /* Resisting capacity (Effective) times the length of bar. */
                       /* Segment width is sliding curve length. Stress does not have to account for water stress. */
-                      + (slidingCurve.Slices[i].ArcLength*tauMax2);
+                      + (slidingCurve.Slices[i].ArcLength*tauMax);
 
                 // Store for debugging
-                slidingCurve.Slices[i].NormalStress = tauMax;
-                slidingCurve.Slices[i].ShearStress = tauMax2;
+                slidingCurve.Slices[i].NormalStress = normalStress;
+                slidingCurve.Slices[i].ShearStress = tauMax;
             }
 
             return sum*radius;
@@ -925,7 +924,7 @@ namespace Quarovan.WTIStability.Calculation
             resistingMoment = 0;
             double fo = StartValueSafetyFactor;
             bool eq = false;
-            int c1 = 0, c2 = 0;
+            int iterationCount = 0, momentIterationCount = 0;
 
             int lArc, rArc;
             if (!reverseGeom)
@@ -972,8 +971,8 @@ namespace Quarovan.WTIStability.Calculation
             drivingMoment = (totDrivingLeft/armLinks) + (totDrivingRight/armRechts);
 
             // Lift.
-            double waterMoment = DetermineResultingHorizontalWaterForce();
-            drivingMoment += waterMoment;
+            double waterForce = DetermineResultingHorizontalWaterForce();
+            drivingMoment += waterForce;
 
             if (Math.Abs(drivingMoment) < 0.001)
             {
@@ -989,7 +988,7 @@ namespace Quarovan.WTIStability.Calculation
             {
                 do
                 {
-                    c1++;
+                    iterationCount++;
                     double faInit = fo;
                     resistingMoment = 0;
 
@@ -1002,7 +1001,7 @@ namespace Quarovan.WTIStability.Calculation
                     horForce = GetHorResistingForce(slidingCurve, slidingCurve.LeftNumber + 1,
                                                        slidingCurve.RightNumber - 1, faInit);
 
-                    c2 = 0;
+                    momentIterationCount = 0;
                     double fL1, fR1;
                     if (!reverseGeom)
                     {
@@ -1050,26 +1049,26 @@ namespace Quarovan.WTIStability.Calculation
                                 passiveResistingMoment = resMomentLeft;
                             }
 
-                            double asOld = deltaZRechts;
+                            double deltaZRechtsOld = deltaZRechts;
                             deltaZRechts = ((1.0/3)*fR1*hbovenLinks + waterMomentOnPassiveBar - waterMomentOnActiveBar)/fL1;
 
                             // Relax in case of non-convergence.
-                            deltaZRechts = asOld + relaxationFactor*(deltaZRechts - asOld);
+                            deltaZRechts = deltaZRechtsOld + relaxationFactor*(deltaZRechts - deltaZRechtsOld);
                             // Check bounds for result.
                             deltaZRechts = Math.Max(0.0, deltaZRechts);
                             deltaZRechts = Math.Min(hbovenRechts, deltaZRechts);
                             // Determine new convergence.
-                            delta = Math.Abs(deltaZRechts - asOld);
+                            delta = Math.Abs(deltaZRechts - deltaZRechtsOld);
 
-                            c2++;
-                        } while (! (delta < 0.001) && c2 < 20);
+                            momentIterationCount++;
+                        } while (! (delta < 0.001) && momentIterationCount < 20);
                     }
 
                     // Compute mechanism/overturning
                     // Driving momentum is without multipliers.
                     drivingMoment = (totDrivingLeft/armLinks) + (totDrivingRight/armRechts);
                     // And then incorporate horizontal water pressures at bars.
-                    drivingMoment += waterMoment;
+                    drivingMoment += waterForce;
 
                     // resisting moment = Sum of moments Active left and right zone (bars).
                     resistingMoment = Math.Abs(resMomentLeft)/armLinks 
@@ -1103,7 +1102,7 @@ namespace Quarovan.WTIStability.Calculation
                         passiveResistingMoment = resMomentLeft;
                     }
 
-                    if (c1 == 1) // first iteration
+                    if (iterationCount == 1) // first iteration
                     {
                         slidingCurve.ActiveForce0 = activeForce;
                         slidingCurve.PassiveForce0 = passiveForce;
@@ -1128,7 +1127,7 @@ namespace Quarovan.WTIStability.Calculation
                     {
                         eq = true;
                     }
-                    if (c1 > 15)
+                    if (iterationCount > 15)
                     {
                         eq = true;
                     }
@@ -1152,7 +1151,7 @@ namespace Quarovan.WTIStability.Calculation
             }
             else
             {
-                if (c2 >= 20)
+                if (momentIterationCount >= 20)
                 {
                     fOneIteration = 9999.999;
 
@@ -1160,7 +1159,7 @@ namespace Quarovan.WTIStability.Calculation
                     string errorMessage = string.Format(maximumNumberOfIterationsMomentEquilibrium, 15, slidingCurve);
                     LogMessages.Add(new LogMessage(LogMessageType.Error, this, errorMessage));
                 }
-                if (c1 > 15)
+                if (iterationCount > 15)
                 {
                     fOneIteration = 9999.999;
 
@@ -1194,14 +1193,12 @@ namespace Quarovan.WTIStability.Calculation
 
         private double GetActiveRadius()
         {
-            double result = Math.Abs(ZActiveCentre - ZTangent);
-            return result;
+            return Math.Abs(ZActiveCentre - ZTangent);
         }
 
         private double GetPassiveRadius()
         {
-            double result = Math.Abs(ZPassiveCentre - ZTangent);
-            return result;
+            return Math.Abs(ZPassiveCentre - ZTangent);
         }
         #endregion
     }
