@@ -118,13 +118,12 @@ namespace Quarovan.WTIStability.Calculation
         {
             // Declaration of local variables
             bool readyCalculation;
-            double biShopSafetyFactor2;
+            double trialSafetyFactor;
             int countNumberOfIterations = 0;
             const int maxNumberOfIterations = 15;
             double inputFactor;
             slidingCircle.ResistingMoment = 0;
             inputFactor = StartValueSafetyFactor;
-            const int maximumIterations = 15;
             readyCalculation = false;
             // SlidingCurve only has a Soil Moment on slip surfaces in directions other than the direction of current
             // and only has an external stability moment at the side when there is no arch present.
@@ -140,7 +139,7 @@ namespace Quarovan.WTIStability.Calculation
                 {
                     countNumberOfIterations += 1;
                     // start value
-                    biShopSafetyFactor2 = inputFactor;
+                    trialSafetyFactor = inputFactor;
                     // Calculate for each slice the normal stress and shear stress
                     //-----------------------------------------------------------------------
                     slidingCircle.ResistingMoment = 0;
@@ -148,20 +147,20 @@ namespace Quarovan.WTIStability.Calculation
                     {
                         Slice slice = slidingCircle.Slices[i];
                         double cohesion = slice.Cohesion;
-                        double h = Math.Tan(slice.Phi * Math.PI / 180);
+                        double tanPhi = Math.Tan(slice.Phi * Math.PI / 180);
                         double localTheta = slice.BottomAngle;
                         if (slidingCircle.DrivingMoment > 0) 
                         {
                             localTheta = -localTheta;
                         }
-                        double theta0 = 0.5 * Math.Atan(h / biShopSafetyFactor2) - (System.Math.PI / 4);
+                        double theta0 = 0.5 * Math.Atan(tanPhi / trialSafetyFactor) - (System.Math.PI / 4);
                         if (localTheta <= theta0)
                         {
                             localTheta = theta0;
                         }
-                        double theta = System.Math.Tan(localTheta);
-                        double sigma = (biShopSafetyFactor2 * slice.EffectiveStress - cohesion * theta) / (biShopSafetyFactor2 + h * theta);
-                        double tau = (cohesion + slice.EffectiveStress * h) / (1.0 + theta * h / biShopSafetyFactor2);
+                        double tanTheta = System.Math.Tan(localTheta);
+                        double sigma = (trialSafetyFactor * slice.EffectiveStress - cohesion * tanTheta) / (trialSafetyFactor + tanPhi * tanTheta);
+                        double tau = (cohesion + slice.EffectiveStress * tanPhi) / (1.0 + tanTheta * tanPhi / trialSafetyFactor);
                         slidingCircle.ResistingMoment = slidingCircle.ResistingMoment + slice.ArcLength * tau;
                         slice.NormalStress = sigma;
                         slice.ShearStress = tau;
@@ -175,11 +174,11 @@ namespace Quarovan.WTIStability.Calculation
                     {
                         slidingCircle.ResistingMomentUniterated = slidingCircle.ResistingMoment;
                     }
-                    if (Math.Abs(inputFactor - biShopSafetyFactor2) < 0.001)
+                    if (Math.Abs(inputFactor - trialSafetyFactor) < 0.001)
                     {
                         readyCalculation = true;
                     }
-                    if (countNumberOfIterations > maximumIterations)
+                    if (countNumberOfIterations > maxNumberOfIterations)
                     {
                         readyCalculation = true;
                     }
@@ -189,17 +188,17 @@ namespace Quarovan.WTIStability.Calculation
                     }
                 } while (!readyCalculation);
             } 
-            double safetyFactor2 = inputFactor;
+            double safetyFactor = inputFactor;
             if (Math.Abs(slidingCircle.DrivingMoment) < 0.001)
             {
-                safetyFactor2 = 9999.999;
+                safetyFactor = 9999.999;
                 string message = LocalizationManager.GetTranslatedText(typeof(BishopCalculation), "DrivingMomentTooSmall");
                 string messageComplete = string.Format(message, maxNumberOfIterations, slidingCircle);
                 LogMessages.Add(new LogMessage(LogMessageType.Error, this, messageComplete));
             } 
             else if (countNumberOfIterations >= maxNumberOfIterations)
             {
-                safetyFactor2 = 9999.999;
+                safetyFactor = 9999.999;
                 string message = LocalizationManager.GetTranslatedText(typeof(UpliftVanCalculation),
                                                                        "MaximumNumberOfIterationsIsReached");
                 string messageComplete = string.Format(message, maxNumberOfIterations, slidingCircle);
@@ -207,13 +206,13 @@ namespace Quarovan.WTIStability.Calculation
             }
             else if (Math.Abs(slidingCircle.ResistingMoment) < 0.001 || inputFactor < 0.001)
             {
-                safetyFactor2 = 9999.999;
+                safetyFactor = 9999.999;
                 string message = LocalizationManager.GetTranslatedText(typeof(UpliftVanCalculation),
                                                                        "ResistingMomentTooSmall");
                 string messageComplete = string.Format(message, slidingCircle);
                 LogMessages.Add(new LogMessage(LogMessageType.Error, this, messageComplete));
             }
-            return safetyFactor2;
+            return safetyFactor;
         }
 
 

@@ -67,7 +67,7 @@ namespace Quarovan.WTIStability.Calculation
 
         private bool MinimumOnBoundary()
         {
-            bool flag = true;
+            bool onBoundary = true;
             if (minimumSlidingCurve == null)
             {
                 return false;
@@ -75,22 +75,22 @@ namespace Quarovan.WTIStability.Calculation
 
             double minimumXcentre = minimumSlidingCurve.Center.X;
             double minimumZcentre = minimumSlidingCurve.Center.Z;
-            double minimumRadius = minimumSlidingCurve.Center.Z - minimumSlidingCurve.Radius;
+            double minimumTangent = minimumSlidingCurve.Center.Z - minimumSlidingCurve.Radius;
             boundaryIndicator = 0;
 
             // check whether minimumSlidingCurve lies on the boundary of the grid
             if (calculationGrid.XIntervalNumber < 2 && calculationGrid.ZIntervalNumber < 2 &&
                 slipCircleTangentLine.TangentLineNumber < 2)
             {
-                flag = false;
+                onBoundary = false;
             }
 
-            if (flag && minimumSlidingCurve == null)
+            if (onBoundary && minimumSlidingCurve == null)
             {
-                flag = false;
+                onBoundary = false;
             }
 
-            if (flag)
+            if (onBoundary)
             {
                 boundaryIndicator = 0;
                 if (Math.Abs(minimumXcentre - bottomGridLeft.X) < .001 && calculationGrid.XIntervalNumber > 1)
@@ -129,23 +129,23 @@ namespace Quarovan.WTIStability.Calculation
 
                 if (boundaryIndicator == 0 && slipCircleTangentLine.TangentLineNumber > 1 && !slipCircleTangentLine.IsAutomaticAtBoundaries())
                 {
-                    if (Math.Abs(minimumRadius - topTangent) < .001)
+                    if (Math.Abs(minimumTangent - topTangent) < .001)
                     {
                         boundaryIndicator = 12;
                     }
 
-                    if (Math.Abs(minimumRadius - bottomTangent) < .001)
+                    if (Math.Abs(minimumTangent - bottomTangent) < .001)
                     {
                         boundaryIndicator = 13;
                     }
                 }
                 if (boundaryIndicator == 0)
                 {
-                    flag = false;
+                    onBoundary = false;
                 }
             }
 
-            return flag;
+            return onBoundary;
         }
 
         private void ShiftGridLeft()

@@ -692,8 +692,7 @@ namespace Quarovan.WTIStability.Calculation
             var existing = false;
             foreach (double existingXCoordinate in XCoordList)
             {
-                var dx = (double)existingXCoordinate;
-                if (Math.Abs(dx - xCoord) <= 0.01)
+                if (Math.Abs(existingXCoordinate - xCoord) <= 0.01)
                 {
                     existing = true;
                     break;

@@ -45,9 +45,9 @@ namespace Quarovan.WTIStability.Calculation
         public void SetWaternet(Waternet waternetExt)
         {
             waternet = waternetExt;
-            foreach (var waternetlined in waternet.WaternetLineList)
+            foreach (var waternetLine in waternet.WaternetLineList)
             {
-                waternetlined.Freeze();
+                waternetLine.Freeze();
             }
             // Freeze phreatic line
             if (null != waternet.PhreaticLine)
@@ -197,7 +197,7 @@ namespace Quarovan.WTIStability.Calculation
                 NextSlice(slidingCircle, slidingCircle.RightPoint.X);
 
                 NextSlice(slidingCircle, slidingCircle.CircleCenterX);
-                var x = slidingCircle.Radius;
+                var radius = slidingCircle.Radius;
                 int count = changingPoints.Count;
                 for (int i = 0; i < count; i++)
                 {
@@ -206,7 +206,7 @@ namespace Quarovan.WTIStability.Calculation
                                                                                            changingPoints[i].Z,
                                                                                            slidingCircle.Center.X,
                                                                                            slidingCircle.Center.Z) <=
-                                                                               x + 0.001))
+                                                                               radius + 0.001))
                     {
                         NextSlice(slidingCircle, changingPoints[i].X);
                     }
@@ -416,28 +416,28 @@ namespace Quarovan.WTIStability.Calculation
 
         private double DetermineUpliftBottomPoint(SlidingDualCircle slidingCurve, double x)
         {
-            GeometryPoint leftActivePoint, rightActivePoint;
+            GeometryPoint leftCircle, rightCircle;
             if (slidingCurve.LeftCircleIsActive)
             {
-                leftActivePoint = slidingCurve.ActiveCircle;
-                rightActivePoint = slidingCurve.PassiveCircle;
+                leftCircle = slidingCurve.ActiveCircle;
+                rightCircle = slidingCurve.PassiveCircle;
             }
             else
             {
-                leftActivePoint = slidingCurve.PassiveCircle;
-                rightActivePoint = slidingCurve.ActiveCircle;
+                leftCircle = slidingCurve.PassiveCircle;
+                rightCircle = slidingCurve.ActiveCircle;
             }
 
-            if (x < leftActivePoint.X)
+            if (x < leftCircle.X)
             {
-                return HelpFunctions.GetZatXOnCircle(x, leftActivePoint.X, leftActivePoint.Z,
-                                                     leftActivePoint.Z - slidingCurve.TangentLine);
+                return HelpFunctions.GetZatXOnCircle(x, leftCircle.X, leftCircle.Z,
+                                                     leftCircle.Z - slidingCurve.TangentLine);
             }
 
-            if (x > rightActivePoint.X)
+            if (x > rightCircle.X)
             {
-                return HelpFunctions.GetZatXOnCircle(x, rightActivePoint.X, rightActivePoint.Z,
-                                                     rightActivePoint.Z - slidingCurve.TangentLine);
+                return HelpFunctions.GetZatXOnCircle(x, rightCircle.X, rightCircle.Z,
+                                                     rightCircle.Z - slidingCurve.TangentLine);
             }
 
             return slidingCurve.TangentLine;
@@ -647,7 +647,7 @@ namespace Quarovan.WTIStability.Calculation
 
         private bool DetermineSurfacePoints(SlidingDualCircle upliftVanSlidingCurve)
         {
-            int hsm;
+            int segmentCount;
 
             var dif = double.MaxValue;
             var leftPt = new Point2D();
@@ -662,7 +662,7 @@ namespace Quarovan.WTIStability.Calculation
                 rightCircle = upliftVanSlidingCurve.PassiveCircle;
             }
 
-            bool resultLeft = false;
+            bool found = false;
 
             var circlePoints = new List<Point2D>();
 
@@ -672,17 +672,17 @@ namespace Quarovan.WTIStability.Calculation
             int cnt = surfaceLine.CalcPoints.Count - 1;
             for (int i = 0; i < cnt; i++)
             {
-                var ixPrev = surfaceLine.CalcPoints[i + 1].X;
-                if (ixPrev < x - r) continue;
+                var ixNext = surfaceLine.CalcPoints[i + 1].X;
+                if (ixNext < x - r) continue;
 
-                var izPrev = surfaceLine.CalcPoints[i + 1].Z;
+                var izNext = surfaceLine.CalcPoints[i + 1].Z;
                 var ix = surfaceLine.CalcPoints[i].X;
                 if (ix > x + r) break;
                 var iz = surfaceLine.CalcPoints[i].Z;
 
-                if (Math.Max(iz, izPrev) < z - r || Math.Min(iz, izPrev) > z + r) continue;
+                if (Math.Max(iz, izNext) < z - r || Math.Min(iz, izNext) > z + r) continue;
 
-                circlePoints.AddRange(Routines2D.IntersectCircleline(x, z, r, ix, ixPrev, iz, izPrev));
+                circlePoints.AddRange(Routines2D.IntersectCircleline(x, z, r, ix, ixNext, iz, izNext));
             }
 
             cnt = circlePoints.Count;
@@ -696,25 +696,25 @@ namespace Quarovan.WTIStability.Calculation
                         leftPt = p;
                         dif = Math.Abs(p.X - leftCircle.X);
                     }
-                    resultLeft = true;
+                    found = true;
                 }
             }
 
             upliftVanSlidingCurve.LeftPoint = leftPt;
 
-            if (!resultLeft)
+            if (!found)
             {
                 return false;
             }
 
             //right
             dif = double.MaxValue;
-            resultLeft = false;
+            found = false;
 
             bool submergedRight = false;
 
-            hsm = surfaceLine.CalcPoints.Count - 1;
-            for (int i = 0; i < hsm; i++)
+            segmentCount = surfaceLine.CalcPoints.Count - 1;
+            for (int i = 0; i < segmentCount; i++)
             {
                 double xEnd = surfaceLine.CalcPoints[i + 1].X;
                 if (xEnd < leftCircle.X) continue;
@@ -754,17 +754,17 @@ namespace Quarovan.WTIStability.Calculation
                 cnt = surfaceLine.CalcPoints.Count - 1;
                 for (int i = 0; i < cnt; i++)
                 {
-                    var ixPrev = surfaceLine.CalcPoints[i + 1].X;
-                    if (ixPrev < xRight - rRight) continue;
+                    var ixNext = surfaceLine.CalcPoints[i + 1].X;
+                    if (ixNext < xRight - rRight) continue;
 
-                    var izPrev = surfaceLine.CalcPoints[i + 1].Z;
+                    var izNext = surfaceLine.CalcPoints[i + 1].Z;
                     var ix = surfaceLine.CalcPoints[i].X;
                     if (ix > xRight + rRight) break;
                     var iz = surfaceLine.CalcPoints[i].Z;
 
-                    if (Math.Max(iz, izPrev) < zRight - rRight || Math.Min(iz, izPrev) > zRight + rRight) continue;
+                    if (Math.Max(iz, izNext) < zRight - rRight || Math.Min(iz, izNext) > zRight + rRight) continue;
 
-                    circlePoints.AddRange(Routines2D.IntersectCircleline(xRight, zRight, rRight, ix, ixPrev, iz, izPrev));
+                    circlePoints.AddRange(Routines2D.IntersectCircleline(xRight, zRight, rRight, ix, ixNext, iz, izNext));
                 }
 
                 cnt = circlePoints.Count;
@@ -778,14 +778,14 @@ namespace Quarovan.WTIStability.Calculation
                             rightPt = p;
                             dif = Math.Abs(p.X - rightCircle.X);
                         }
-                        resultLeft = true;
+                        found = true;
                     }
                 }
 
                 upliftVanSlidingCurve.RightPoint = rightPt;
             }
 
-            return resultLeft;
+            return found;
         }
 
         private bool DetermineSurfacePoints(SlidingCircle slidingCircle)

@@ -81,11 +81,11 @@ namespace Quarovan.WTIStability.Calculation
 
         public double WaterMomentOnVerticals(Circle circle)
         {
-            double ULeft, URight, ULeft2, pressureRight, pressureLeft, DeltaMoment, Moment;
+            double zBottom, zTop, verticalHeight, pressureTop, pressureBottom, force, Moment;
             bool negativeMomentMeansRightTilting;
             double zPhreatic;
         
-            double SoilMoment = 0;
+            double waterMoment = 0;
             double xRight = 0;
             double zRight = 0;
             double zLeft = 0;
@@ -114,76 +114,76 @@ namespace Quarovan.WTIStability.Calculation
                 }
 
                 // Determine the upper and lower point of the vertical forces
-                URight = Math.Max(zRight, zLeft);
-                ULeft = Math.Min(zRight, zLeft);
+                zTop = Math.Max(zRight, zLeft);
+                zBottom = Math.Min(zRight, zLeft);
 
-                SoilMoment = 0;
-                if (HelpFunctions.Distance2D(xRight, ULeft, circle.Xcentre, circle.Zcentre) < circle.Radius
-                    || HelpFunctions.Distance2D(xRight, URight, circle.Xcentre, circle.Zcentre) < circle.Radius)
+                waterMoment = 0;
+                if (HelpFunctions.Distance2D(xRight, zBottom, circle.Xcentre, circle.Zcentre) < circle.Radius
+                    || HelpFunctions.Distance2D(xRight, zTop, circle.Xcentre, circle.Zcentre) < circle.Radius)
                 {
 
 
                     // Determine the intersection of the circle with the vertical
-                    if (HelpFunctions.Distance2D(xRight, ULeft, circle.Xcentre, circle.Zcentre) > circle.Radius)
+                    if (HelpFunctions.Distance2D(xRight, zBottom, circle.Xcentre, circle.Zcentre) > circle.Radius)
                     {
                         // Make vertical line
-                        GeometryPointString verticalLine2 = new GeometryPointString();
-                        verticalLine2.CalcPoints.Add(new Point2D(xRight, ULeft));
-                        verticalLine2.CalcPoints.Add(new Point2D(xRight, URight));
+                        GeometryPointString verticalSegment = new GeometryPointString();
+                        verticalSegment.CalcPoints.Add(new Point2D(xRight, zBottom));
+                        verticalSegment.CalcPoints.Add(new Point2D(xRight, zTop));
 
                         GeometryPointString intersectPoints =
-                            HelpFunctions.GetIntersectionPointsCircleAndline(circle, verticalLine2);
+                            HelpFunctions.GetIntersectionPointsCircleAndline(circle, verticalSegment);
 
-                        double pX = intersectPoints.CalcPoints[0].Z;
-                        double pX2 = intersectPoints.CalcPoints[1].Z;
+                        double firstIntersectionZ = intersectPoints.CalcPoints[0].Z;
+                        double secondIntersectionZ = intersectPoints.CalcPoints[1].Z;
                         if (intersectPoints.CalcPoints.Count == 2)
                         {
-                            if (pX >= ULeft && pX <= URight)
+                            if (firstIntersectionZ >= zBottom && firstIntersectionZ <= zTop)
                             {
-                                ULeft = pX;
+                                zBottom = firstIntersectionZ;
                             }
                             else
                             {
-                                ULeft = pX2;
+                                zBottom = secondIntersectionZ;
                             }
                         }
                     } // Distance2d
 
-                    ULeft2 = URight - ULeft;
+                    verticalHeight = zTop - zBottom;
 
-                    if (zPhreatic > URight)
+                    if (zPhreatic > zTop)
                     {
-                        pressureRight = (zPhreatic - URight) * gammaWater;
-                        pressureLeft = (zPhreatic - ULeft) * gammaWater;
+                        pressureTop = (zPhreatic - zTop) * gammaWater;
+                        pressureBottom = (zPhreatic - zBottom) * gammaWater;
 
-                        DeltaMoment = pressureRight * (URight - ULeft);
-                        SoilMoment = DeltaMoment * (circle.Zcentre - (ULeft + ULeft2 / 2));
+                        force = pressureTop * (zTop - zBottom);
+                        waterMoment = force * (circle.Zcentre - (zBottom + verticalHeight / 2));
 
-                        DeltaMoment = 0.5 * ULeft2 * (pressureLeft - pressureRight);
-                        SoilMoment = SoilMoment + DeltaMoment * (circle.Zcentre - (ULeft + ULeft2 / 3));
+                        force = 0.5 * verticalHeight * (pressureBottom - pressureTop);
+                        waterMoment = waterMoment + force * (circle.Zcentre - (zBottom + verticalHeight / 3));
 
-                    } //	 if (zPhreatic > URight)
+                    } //	 if (zPhreatic > zTop)
                     else
                     {
-                        if (zPhreatic > ULeft)
+                        if (zPhreatic > zBottom)
                         {
-                            pressureLeft = (zPhreatic - ULeft) * GammaWater;
+                            pressureBottom = (zPhreatic - zBottom) * GammaWater;
 
-                            DeltaMoment = 0.5 * (zPhreatic - ULeft) * pressureLeft;
-                            SoilMoment = DeltaMoment * (circle.Zcentre - (ULeft + (zPhreatic - ULeft) / 3));
+                            force = 0.5 * (zPhreatic - zBottom) * pressureBottom;
+                            waterMoment = force * (circle.Zcentre - (zBottom + (zPhreatic - zBottom) / 3));
                         }
                         else
                         {
-                            SoilMoment = 0;
+                            waterMoment = 0;
                         }
                     }
                     if (negativeMomentMeansRightTilting)
                     {
-                        SoilMoment = -SoilMoment;
+                        waterMoment = -waterMoment;
                     }
 
-                } //	 if (Distance2d(xRight, URight, circle.XCentre, circle.ZCentre) < circle.Radius)
-                Moment = Moment + SoilMoment;
+                } //	 if (Distance2d(xRight, zTop, circle.XCentre, circle.ZCentre) < circle.Radius)
+                Moment = Moment + waterMoment;
 
             }
 
