@@ -196,7 +196,7 @@ namespace Quarovan.WTIStability.Calculation
                 string messageComplete = string.Format(message, maxNumberOfIterations, slidingCircle);
                 LogMessages.Add(new LogMessage(LogMessageType.Error, this, messageComplete));
             } 
-            else if (countNumberOfIterations >= maxNumberOfIterations)
+            else if (countNumberOfIterations > maxNumberOfIterations)
             {
                 safetyFactor = 9999.999;
                 string message = LocalizationManager.GetTranslatedText(typeof(UpliftVanCalculation),

@@ -388,13 +388,13 @@ namespace Quarovan.WTIStability.Calculation
                 // calculate pore on surface for the left profile at helpLeftX
                 if (this.helpZFreaLeftDaily > this.helpProfileLeft.Layers[0].TopLevel)
                 {
-                    this.helpPoreLeftDaily = (this.helpZFreaLeftDaily - this.helpProfileLeft.Layers[0].TopLevel) * this.GammaWater;
+                    this.helpPoreLeftDaily = (this.helpZFreaLeftDaily - this.helpProfileLeft.Layers[0].TopLevel) * this.GammaWaterDaily;
                 }
 
                 // calculate pore on surface for the right profile at helpRightX
                 if (this.helpZFreaRightDaily > this.helpProfileRight.Layers[0].TopLevel)
                 {
-                    this.helpPoreRightDaily = (this.helpZFreaRightDaily - this.helpProfileRight.Layers[0].TopLevel) * this.GammaWater;
+                    this.helpPoreRightDaily = (this.helpZFreaRightDaily - this.helpProfileRight.Layers[0].TopLevel) * this.GammaWaterDaily;
                 }
 
                 AreaBoundary areaBoundaryValuesPoreDaily = this.GetAreaBoundaryValuesByExtrapolation(this.helpPoreLeftDaily, this.helpPoreRightDaily);

@@ -670,7 +670,7 @@ namespace Quarovan.WTIStability.Calculation
             //When within range, linear interpolation has to be performed to find the corresponding multiplication factor
             for (var i = 1; i < n; i++)
             {
-                if (upliftFactor < sortedMultiplicationFactorArray[i].UpliftFactor && upliftFactor >sortedMultiplicationFactorArray[i - 1].UpliftFactor)
+                if (upliftFactor <= sortedMultiplicationFactorArray[i].UpliftFactor && upliftFactor >sortedMultiplicationFactorArray[i - 1].UpliftFactor)
                 {
                     //Linear interpolation
                     var x1 = sortedMultiplicationFactorArray[i - 1].UpliftFactor;

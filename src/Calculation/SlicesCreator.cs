@@ -257,7 +257,7 @@ namespace Quarovan.WTIStability.Calculation
                 double radActive = (slidingCircle.ActiveCircle.Z - slidingCircle.TangentLine);
                 double radPassive = (slidingCircle.PassiveCircle.Z - slidingCircle.TangentLine);
                 int count = changingPoints.Count;
-                for (int i = 1; i < count; i++)
+                for (int i = 1; i <= count; i++)
                 {
                     if ((changingPoints[i - 1].X > slidingCircle.LeftPoint.X)
                         && (changingPoints[i - 1].X < slidingCircle.RightPoint.X))
